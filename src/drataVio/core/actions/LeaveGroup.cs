@@ -1,0 +1,10 @@
+namespace drataVio.core.actions {
+    /// <summary>
+    /// Leaves the player's current group.
+    /// </summary>
+    public sealed class LeaveGroup : AbstractUpdate<DefaultResult> {
+        public LeaveGroup() : 
+            base("leaveGroup") {
+        }
+    }
+}

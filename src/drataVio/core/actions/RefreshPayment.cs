@@ -1,0 +1,17 @@
+using drataVio.models;
+using drataVio.prefabs.shop;
+
+namespace drataVio.core.actions {
+    /// <summary>
+    /// Asks for the current payment offer.
+    /// </summary>
+    public sealed class RefreshPayment : AbstractUpdate<RefreshPayment.Result> {
+        public RefreshPayment() :
+			base("refreshPayment") { 
+        }
+
+        public class Result : DefaultResult {
+            public Payment.Offer offer;
+        }
+    }
+}
