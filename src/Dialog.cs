@@ -1,6 +1,5 @@
 using drataVio.core.actions;
 using drataVio.core;
-using drataVio.core.api;
 using drataVio.models;
 using scene;
 using scene.audio;

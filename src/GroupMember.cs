@@ -4,12 +4,9 @@ using UnityEngine.Events;
 using scene.ui;
 
 using drataVio.core;
-using drataVio.core.about;
 using drataVio.core.actions;
-using drataVio.core.serialize;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.models.gameDataValidators;
 
 using prefabs;
 

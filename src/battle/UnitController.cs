@@ -5,11 +5,9 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using drataVio.core;
-using drataVio.controller.call;
 using drataVio.models;
 using drataVio.models.types;
-using drataVio.models.Constants;
-using drataVio.models.battle;
+using static drataVio.models.Constants;
 using scene.ui;
 using scene;
 

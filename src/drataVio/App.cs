@@ -12,12 +12,11 @@ using UnityEngine.CrashLog;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
-using drataVio.scene;
-using drataVio.scene.ui;
+using scene;
+using scene.ui;
 using drataVio.town;
-using drataVio.prefabs;
+using prefabs;
 using drataVio.models.profiles;
-using drataVio.core.services;
 
 using BestHTTP;
 using BestHTTP.Forms;

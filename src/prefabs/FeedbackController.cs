@@ -4,7 +4,7 @@ using drataVio.core;
 using drataVio.core.serverEvent;
 using drataVio.tutorial;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using System.Linq;
 using scene.ui;
 using battle;

@@ -1,11 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
-using drataVio.models.gameDataValidators;
 using drataVio.models;
-using drataVio.models.keys;
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.core.serialize;
 using drataVio.models.profiles;
 
 

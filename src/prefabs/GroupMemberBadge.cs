@@ -3,7 +3,6 @@ using UnityEngine.UI;
 
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.models.gameDataValidators;
 
 namespace prefabs {
 

@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using drataVio.models;
-using drataVio.models.gameDataValidators;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models.profiles;

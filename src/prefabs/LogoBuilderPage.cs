@@ -2,9 +2,7 @@ using UnityEngine;
 
 using drataVio.core;
 using drataVio.models;
-using drataVio.models.gameDataValidators;
 using drataVio.core.actions;
-using drataVio.core.serialize;
 using drataVio.models.profiles;
 
 

@@ -8,9 +8,8 @@ using scene.ui;
 using drataVio;
 using drataVio.core;
 using drataVio.models;
-using drataVio.models.Constants;
+using static drataVio.models.Constants;
 using drataVio.tutorial;
-using drataVio.models.state;
 using drataVio.core.actions;
 using drataVio.models.profiles;
 

@@ -1,16 +1,16 @@
 using UnityEngine;
 
-using drataVio.battle.defense;
+using battle.defense;
 using drataVio.battle.play;
-using drataVio.battle.start;
+using battle.start;
 
 using drataVio.core;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.prefabs;
-using drataVio.scene;
-using drataVio.scene.audio;
-using drataVio.scene.ui;
+using prefabs;
+using scene;
+using scene.audio;
+using scene.ui;
 using drataVio.town;
 using drataVio.core.actions;
 

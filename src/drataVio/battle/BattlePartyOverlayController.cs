@@ -7,7 +7,7 @@ using System.Linq;
 
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.prefabs;
+using prefabs;
 
 namespace drataVio.battle
 {

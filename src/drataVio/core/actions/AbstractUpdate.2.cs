@@ -7,7 +7,7 @@ using drataVio.core.serverEvent;
 using drataVio.map;
 using drataVio.models;
 using drataVio.models.profiles;
-using drataVio.scene.ui;
+using scene.ui;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.UI;

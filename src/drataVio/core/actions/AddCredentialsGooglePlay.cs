@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PlayPlatformHelper;
+using static drataVio.core.PlayPlatformHelper;
 
 namespace drataVio.core.actions {
     public class AddCredentialsGooglePlay : AbstractUpdate<AddCredentialsGooglePlay.Result> {

@@ -1,4 +1,4 @@
-using drataVio.scene.ui;
+using scene.ui;
 using UnityEngine;
 
 namespace drataVio.core.actions {

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using drataVio.models;
 using drataVio.models.types;
-using drataVio.utils;
 using drataVio.models.profiles;
 
 namespace drataVio.core.actions {

@@ -1,6 +1,5 @@
 using drataVio.models;
-using drataVio.scene.ui;
-using drataVio.utils;
+using scene.ui;
 using UnityEngine;
 
 namespace drataVio.core.actions {

@@ -1,6 +1,5 @@
 using drataVio.models;
 using UnityEngine;
-using drataVio.utils;
 
 namespace drataVio.core.actions {
 	/// <summary>

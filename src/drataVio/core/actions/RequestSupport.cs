@@ -15,7 +15,7 @@ namespace drataVio.core.actions {
         /// Closes the form and confirms that the ticket was sent.
         /// </summary>
         protected override void OnSuccess(DefaultResult result) {
-            drataVio.prefabs.Window.Hide(true);
+            prefabs.Window.Hide(true);
             Dialog.Show(models.Models.i18n.Get("support.page.ticket.title"), models.Models.i18n.Get("support.page.ticket.sent"));
         }
     }

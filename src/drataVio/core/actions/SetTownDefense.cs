@@ -1,6 +1,5 @@
 using drataVio.models;
 using System.Collections.Generic;
-using drataVio.models.Battle;
 using Newtonsoft.Json;
 
 namespace drataVio.core.actions {

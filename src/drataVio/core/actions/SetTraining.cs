@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using drataVio.models;
-using drataVio.models.Town;
+using static drataVio.models.Town;
 
 namespace drataVio.core.actions {
     /// <summary>

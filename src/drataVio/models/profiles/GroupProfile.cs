@@ -2,7 +2,7 @@ using System.Linq;
 
 using drataVio.core;
 using drataVio.core.actions;
-using drataVio.prefabs;
+using prefabs;
 
 using Newtonsoft.Json;
 

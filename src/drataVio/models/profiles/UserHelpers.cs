@@ -5,7 +5,7 @@ using drataVio.models.profiles;
 using drataVio.core;
 using drataVio.core.actions;
 
-using drataVio.prefabs;
+using prefabs;
 using drataVio.prefabs.profile;
 
 namespace drataVio.models.profiles {
