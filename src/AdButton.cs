@@ -1,5 +1,4 @@
 using drataVio.models;
-using scene.animations;
 using scene.audio;
 using UnityEngine;
 using UnityEngine.UI;

@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using prefabs;
 using drataVio.core;
 using drataVio.models;
+using drataVio.models.profiles;
 using drataVio.core.actions;
 using scene.ui;
 

@@ -85,6 +85,7 @@ public class GroupMember : MonoBehaviour {
 			|| (Models.group.HasUserRight(Group.Rights.EDIT_MEMBER) && actionCallback != null)
 		);
 
+		memberAction.GetComponent<Button>().onClick.RemoveAllListeners();
 		if(actionCallback != null) {
 			memberAction.GetComponent<Button>().onClick.AddListener(actionCallback);
 		}

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
+using drataVio.battle;
 using drataVio.core;
 using drataVio.models;
 using drataVio.models.types;

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using drataVio.battle;
 using drataVio.core;
 using drataVio.models;
 using static drataVio.models.Constants;

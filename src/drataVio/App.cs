@@ -21,6 +21,8 @@ using drataVio.models.profiles;
 using BestHTTP;
 using BestHTTP.Forms;
 
+using Newtonsoft.Json;
+
 using UTNotifications;
 
 namespace drataVio 
@@ -31,7 +33,7 @@ namespace drataVio
 	/// </summary>
 	public class App : MonoBehaviour 
 	{
-		private static readonly string BASE_URL = "https://game-server.example/";
+		private static readonly string BASE_URL = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://game-server.example/";
 		private static readonly Uri REQUEST_URL = new Uri(BASE_URL + "request/unity.rq.php");
 		private static readonly TimeSpan REQUEST_TIMEOUT = TimeSpan.FromSeconds(30);
 		private static readonly TimeSpan CONNECT_TIMEOUT = TimeSpan.FromSeconds(10);
@@ -300,6 +302,13 @@ namespace drataVio
 					if (OnEndRequest != null)
 						OnEndRequest();
 
+					// No reply at all (timeout, refused connection).
+					if (response == null)
+					{
+						action.OnHttpError(req, response);
+						return;
+					}
+
 					// Token response is always sent, so update token immediately
 					if (instance._token != null)
 					{
@@ -309,25 +318,23 @@ namespace drataVio
 					}
 					
 					string raw = response.DataAsText;
-					JsonParse.Data<T> parsedData;
+					Response<T> parsedData;
 					try
 					{
-						parsedData = action.HandleResponse(raw);
+						// The server names polymorphic types in "$type"; the action's binder maps them.
+						parsedData = JsonConvert.DeserializeObject<Response<T>>(raw, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, Binder = action.GetBinder() });
 					}
 					catch (Exception e)
 					{
 						instance.ReportClientError("SendRequest->HandleResponse", e, action, response);
-						instance.ShowInternalJsonError();
+						action.OnJsonError(e);
 						return;
 					}
 
-					// Only errors are handled here; successful data is left to what HandleResponse
-					// did with it.
-					if (parsedData.status == Core.Status.ERROR)
-					{
-						ErrorHelper.Report(parsedData.error, response, action);
-						return;
-					}
+					if (parsedData.result.status == "error")
+						action.OnError(parsedData);
+					else
+						action.OnSuccess(parsedData);
 				});
 				request.ConnectTimeout = CONNECT_TIMEOUT;
 				request.Timeout = REQUEST_TIMEOUT;

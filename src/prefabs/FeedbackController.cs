@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using drataVio;
 using drataVio.core;
 using drataVio.core.serverEvent;
 using drataVio.tutorial;

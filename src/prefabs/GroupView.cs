@@ -84,7 +84,7 @@ namespace prefabs {
 			bool onLeftSide = true;
 			foreach(var member in _group.members.Values) {
 				_memberPool.GetObject(onLeftSide ? membersLeftCol : membersRightCol)
-					.Init(member);
+					.Init(member, ContainsUserGroup() ? ShowMemberEditor : (GroupMember.ShowMemberEditorDelegate) null);
 				onLeftSide = !onLeftSide;
 			}
 			var group = _group as Group;
@@ -144,6 +144,10 @@ namespace prefabs {
 					applicationStart.SetActive(true);
 					applicationCancel.SetActive(false);
 				});
+		}
+
+		void ShowMemberEditor(Group.Member member) {
+			Window.Show<EditMemberPage>("editMember", page => page.SetData(member));
 		}
 
 		public void SetGroup(IGroupProfileable group) {

@@ -1,4 +1,3 @@
-using drataVio.extensions;
 using drataVio.models;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,7 +3,6 @@ using System.Linq;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.models;
-using scene.animations;
 using scene.audio;
 using UnityEngine;
 using UnityEngine.Advertisements;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using drataVio.models;
-using battle;
+using drataVio.battle;
 using UnityEngine.UI;
 using scene;
 using scene.ui;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using drataVio.core.serverEvent;
-using drataVio.extensions;
 using drataVio.models;
 using UnityEngine;
 using UnityEngine.UI;

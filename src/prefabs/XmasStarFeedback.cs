@@ -1,5 +1,4 @@
 using drataVio.core.serverEvent;
-using drataVio.extensions;
 using drataVio.models;
 using UnityEngine;
 using UnityEngine.UI;

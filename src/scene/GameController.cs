@@ -1,5 +1,4 @@
 using System;
-using System.Text.RegularExpressions;
 using drataVio;
 using drataVio.core;
 using drataVio.core.actions;
@@ -14,7 +13,7 @@ using prefabs;
 using Unibill;
 using Unibill.Impl;
 using Newtonsoft.Json;
-using battle;
+using drataVio.battle;
 using scene.audio;
 
 namespace scene

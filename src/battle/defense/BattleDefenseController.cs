@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using prefabs;
 using scene.ui;
 using drataVio;
+using drataVio.battle;
 using drataVio.core;
 using drataVio.models;
 using static drataVio.models.Constants;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using drataVio.battle;
 using drataVio.core;
 using static drataVio.models.Constants;
 

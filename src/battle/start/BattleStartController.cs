@@ -1,3 +1,4 @@
+using drataVio.battle;
 using drataVio.core;
 using drataVio.core.actions;
 using drataVio.map;

@@ -1,3 +1,4 @@
+using drataVio.battle;
 using drataVio.models;
 using drataVio.models.profiles;
 using scene;

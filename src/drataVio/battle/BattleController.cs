@@ -1,5 +1,6 @@
 using UnityEngine;
 
+using battle;
 using battle.defense;
 using drataVio.battle.play;
 using battle.start;

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
+using battle;
 using drataVio.models;
 using drataVio.models.profiles;
 using prefabs;

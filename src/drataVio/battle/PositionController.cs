@@ -1,5 +1,6 @@
 using UnityEngine;
 
+using battle;
 using drataVio.models;
 
 namespace drataVio.battle

@@ -52,11 +52,20 @@ namespace drataVio.core {
 			return sb.ToString();
 		}
 		
-		private readonly string _accessToken;
+		private string _accessToken;
 			
 		public Token () {
 			// Computed once per instance; ToString returns the same value afterwards.
 			_accessToken = BuildAccessToken();
+		}
+		
+		/// <summary>
+		/// Takes the token the server sent (X-Token); without one the current token stays.
+		/// </summary>
+		public void Update (string token) {
+			if (!string.IsNullOrEmpty(token)) {
+				_accessToken = token;
+			}
 		}
 		
 		public override string ToString () {

@@ -1,5 +1,7 @@
 using System;
+using System.Runtime.Serialization;
 using BestHTTP;
+using BestHTTP.Forms;
 using UnityEngine;
 
 namespace drataVio.core.actions {
@@ -31,6 +33,18 @@ namespace drataVio.core.actions {
             else {
                 Dialog.Show(models.Models.i18n.Get("error"), models.Models.i18n.Get("errServerGeneral"));
             }
+        }
+
+        // An error handler has no form, binder or success of its own.
+        public override SerializationBinder GetBinder() {
+            return null;
+        }
+
+        public override HTTPFormBase GetForm() {
+            return null;
+        }
+
+        public override void OnSuccess(Response<T> response) {
         }
     }
 }

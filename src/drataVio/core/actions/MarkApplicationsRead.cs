@@ -4,7 +4,7 @@ namespace drataVio.core.actions {
     /// </summary>
     class MarkApplicationsRead : AbstractUpdate<DefaultResult> {
         public MarkApplicationsRead() :
-            base("markAchievementsRead") {
+            base("markApplicationsRead") {
         }
     }
 }

@@ -1,5 +1,4 @@
 using drataVio.models;
-using drataVio.prefabs.shop;
 
 namespace drataVio.core.actions {
     /// <summary>

@@ -6,7 +6,7 @@ using drataVio.core;
 using drataVio.core.actions;
 
 using prefabs;
-using drataVio.prefabs.profile;
+using prefabs.profile;
 
 namespace drataVio.models.profiles {
 public static class UserHelpers {

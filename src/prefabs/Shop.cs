@@ -1,0 +1,22 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace prefabs
+{
+	/// <summary>
+	/// The shop overlay: shows the one of its pages that has the given tag (e.g. "shop_coins").
+	/// </summary>
+	public class Shop : MonoBehaviour
+	{
+		public List<Page> pages;
+
+		public void ShowPage(string pageTag)
+		{
+			foreach (Page page in pages)
+			{
+				page.gameObject.SetActive(page.tag == pageTag);
+			}
+			gameObject.SetActive(true);
+		}
+	}
+}
