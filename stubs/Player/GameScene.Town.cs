@@ -33,9 +33,14 @@ namespace Player
 			GameObject cam = Obj("TownCamera", townGo, "MainCamera");
 			cameraController = cam.AddComponent<CameraController>();
 			cameraController.camera = cam.AddComponent<Camera>();
+			// the scene places the camera at the town view
+			cam.transform.position = CameraController.TOWN.position;
+			cam.transform.rotation = CameraController.TOWN.rotation;
+			cameraController.camera.fieldOfView = CameraController.TOWN.fieldOfView;
 			cameraController.screenFader = screenFader;
 			cameraController.boundingBox = Make<BoxCollider>("bounds", townGo);
 			cameraController.boundingBox.size = new Vector3(60, 20, 60);
+			cameraController.boundingBox.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast"); // taps pass through it
 			town.cameraController = cameraController;
 
 			town.buildingList = BuildingTypes.Select((t, i) => Building(townGo, t, i, ignoreLayer)).ToArray();
@@ -97,7 +102,7 @@ namespace Player
 		static BuildingController Building(GameObject townGo, string type, int index, int ignoreLayer)
 		{
 			GameObject go = Obj(type, townGo, type);
-			go.transform.localPosition = new Vector3(index * 6 - 18, 0, 10);
+			go.transform.localPosition = new Vector3(index * 6 - 8, 0, -10); // in the town camera's view
 			var b = go.AddComponent<BuildingController>();
 			b.built = Obj("built", go);
 			Make<MeshRenderer>("model", b.built, type);
@@ -111,6 +116,7 @@ namespace Player
 			b.infoText.gameObject.layer = ignoreLayer;
 			b.waresIcon = Make<WaresIcon>("waresIcon", b.ui, "waresIcon");
 			b.waresIcon.gameObject.layer = ignoreLayer;
+			b.waresIcon.transform.localPosition = new Vector3(0, 5, 0); // floats above the building
 			b.waresIcon.gameObject.AddComponent<BoxCollider>();
 			b.waresIcon.icon = Make<Image>("icon", b.waresIcon.gameObject);
 			b.waresIcon.fill = Make<Image>("fill", b.waresIcon.gameObject);

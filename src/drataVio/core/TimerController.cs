@@ -85,6 +85,9 @@ namespace drataVio.core {
 		}
 		
 		IEnumerator Tick () {
+			// StartCoroutine runs up to the first yield at once: wait a frame so OnInitialized has stored
+			// _tickCoroutine before a tick can register a timer, or that starts a second loop.
+			yield return null;
 			while (_timers.Count > 0) {
 				DateTime serverNow = App.ServerNow;
 
