@@ -76,6 +76,7 @@ namespace Player
 			var pvp = Page<PvPDetailsPage>(window, "pvpDetails");
 			pvp.logo = Logo("logo", pvp.gameObject);
 			Fill(pvp);
+			Make<Button>("attackButton", pvp.gameObject).onClick.AddListener(pvp.OnAttackButtonClicked);
 			UnitPage(Page<BattleStartUnitPage>(window, "battleStartUnit"));
 			UnitPage(Page<BattleDefenseUnitPage>(window, "battleDefenseUnit"));
 			return b;
@@ -86,9 +87,12 @@ namespace Player
 			GameObject button = Prefab<Button>("unitButton").gameObject;
 			button.AddComponent<Image>();
 			var s = page as BattleStartUnitPage;
+			var submit = Make<Button>("submitButton", page.gameObject).onClick;
 			if (s != null) s.unitButtonPrefab = button;
+			if (s != null) submit.AddListener(s.Submit);
 			var d = page as BattleDefenseUnitPage;
 			if (d != null) d.unitButtonPrefab = button;
+			if (d != null) submit.AddListener(d.Submit);
 		}
 
 		/// <summary>A unit: UnitController and its Animator on the root, shadow, UI container, agent, sounds, mesh.</summary>

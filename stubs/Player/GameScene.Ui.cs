@@ -52,6 +52,7 @@ namespace Player
 			GameObject uiRoot = Root("UI");
 			ui = uiRoot.AddComponent<UiController>();
 			screenFader = Make<ScreenFader>("ScreenFader", uiRoot);
+			Inactive(screenFader.gameObject); // free until a fade runs (StartAnimation ignores calls while it is active)
 			ui._headUpDisplay = hud = BuildHud(Obj("HUD", uiRoot));
 			ui._overlay = overlay = BuildOverlay(Obj("Overlay", uiRoot));
 			ui._content = Make<ContentController>("Content", uiRoot);
@@ -61,6 +62,10 @@ namespace Player
 			var events = special.AddComponent<SpecialEventsController>();
 			events.xmasContainer = Inactive(Obj("xmas", hud.main));
 			events.xmasRewardIndicator = Obj("xmasRewardIndicator", events.xmasContainer);
+			// Tapped through the town's touch handling (a collider tagged xmasEvent, in the town camera's view).
+			BoxCollider xmasTap = Make<BoxCollider>("tap", events.xmasContainer, "xmasEvent");
+			xmasTap.transform.position = new Vector3(-15, 0, -25);
+			xmasTap.size = new Vector3(3, 3, 3);
 
 			return new[] { resources, sound, uiRoot, special };
 		}
@@ -163,12 +168,19 @@ namespace Player
 			o.battleReport = Window<BattleReport>(fs, "battleReport");
 			var profile = Window<ProfilePagesController>(fs, "profile");
 			profile.logo = Logo("logo", profile.gameObject);
-			Window<AddCredentials>(fs, "addCredentials");
+			var credentials = Window<AddCredentials>(fs, "addCredentials");
+			credentials.emailInput.onValueChanged.AddListener(text => credentials.OnEmailInputChanged());
+			credentials.buttonText.gameObject.AddComponent<Button>().onClick.AddListener(credentials.OnAddCredentialsClicked);
 			foreach (string t in new[] { "enterPin", "updateWarning", "userBlocked", "nameOrLogin", "battleVictory", "battleDefeat" })
 				Window<FullscreenWindow>(fs, t);
 			o.fullscreenWindow.windows = fs.GetComponentsInChildren<FullscreenWindow>(true).ToList();
 
 			o.feedback = feedback = BuildFeedback(Obj("Feedback", go));
+			// The result windows' close buttons move the feedback queue on; the battle report closes through its Close.
+			Make<Button>("close", o.sectorLiberation.gameObject).onClick.AddListener(feedback.Next);
+			Make<Button>("close", o.groupWarResult.gameObject).onClick.AddListener(feedback.Next);
+			Make<Button>("close", o.battleReport.gameObject).onClick.AddListener(o.battleReport.Close);
+			o.battleReport.replayButton.onClick.AddListener(o.battleReport.Replay);
 			o.paymentPopup = Make<PaymentPopup>("PaymentPopup", go);
 			return o;
 		}
@@ -194,12 +206,20 @@ namespace Player
 			f.unlockUnitFeedbackPrefab = Prefab<UnlockUnitFeedback>("UnlockUnitFeedback").gameObject;
 			f.xmasStarFeedbackPrefab = Prefab<XmasStarFeedback>("XmasStarFeedback").gameObject;
 			var xmasReward = Prefab<XmasRewardFeedback>("XmasRewardFeedback");
-			xmasReward.sprites = Sprites(new[] { "coin_coin" }.Concat(Boosters.Select(b => "boosterItem_" + b)).Concat(Skins.Select(s => "skinItem_" + s)));
+			// named <class>_<type> of the rewards: boosters, the duration item, avatar items
+			xmasReward.sprites = Sprites(Boosters.Select(b => "booster_" + b).Concat(new[] { "duration_production" }).Concat(Enumerable.Range(1, 3).Select(i => "avatar_" + i)));
 			f.xmasRewardFeedbackPrefab = xmasReward.gameObject;
-			// Notices start inactive: the controller activates each when its turn comes.
+			// Notices start inactive: the controller activates each when its turn comes. Each has a "next" button
+			// that moves the queue on; the under-attack notice's other button plays the battle.
 			foreach (GameObject p in new[] { f.underAttackFeedbackPrefab, f.messageFeedbackPrefab, f.questFeedbackPrefab, f.achievementFeedbackPrefab,
 				f.rankUpFeedbackPrefab, f.tutorialFeedbackPrefab, f.razziaFeedbackPrefab, f.unlockUnitFeedbackPrefab, f.xmasStarFeedbackPrefab, f.xmasRewardFeedbackPrefab })
+			{
 				Inactive(p);
+				FillAll(p);
+				(p.GetComponent<UnderAttackFeedback>() != null ? p.GetComponent<UnderAttackFeedback>().next : Make<Button>("next", p)).onClick.AddListener(f.Next);
+			}
+			var underAttack = f.underAttackFeedbackPrefab.GetComponent<UnderAttackFeedback>();
+			Make<Button>("showBattle", underAttack.gameObject).onClick.AddListener(underAttack.ShowBattle);
 			f.queueContainer = Inactive(Obj("queue", go));
 			f.showContainer = Obj("show", go);
 			return f;
@@ -259,6 +279,11 @@ namespace Player
 				page.rankingType = type;
 				page._myRank = RankingEntry(Make<RankingEntry>("myRank", page.gameObject));
 				page.rankingScroller = Scroller<RankingScroller>(page.gameObject, RankingEntry(Prefab<RankingEntry>("RankingEntry")).gameObject);
+				page._scrollArea = page.rankingScroller.transform.parent.gameObject;
+				// The month dropdown shows on the hall-of-fame tabs once a reply names the months; a change reloads.
+				Inactive(page._hofMonth.gameObject);
+				page._hofMonth.onValueChanged.AddListener(month => page.Refresh());
+				Make<Button>("myRange", page.gameObject).onClick.AddListener(page.ToggleMyRange);
 			}
 
 			var edit = Page<EditMemberPage>(w, "editMember");
@@ -289,6 +314,30 @@ namespace Player
 				selector._layerName = layer;
 				return selector;
 			}).ToArray();
+
+			BuildSettings(Page<Page>(w, "settings"));
+		}
+
+		/// <summary>
+		/// The account rows of the settings page, each button wired to its OnButtonClicked. (The rows that toggle
+		/// Settings.SOUND/MUSIC are not in the first commit.)
+		/// </summary>
+		static void BuildSettings(Page settings)
+		{
+			var facebook = Fill(Make<FacebookSettingEntity>("facebook", settings.gameObject));
+			facebook.buttonColorOn = Color.green;
+			facebook.buttonColorOff = Color.white;
+			facebook.buttonImage.gameObject.AddComponent<Button>().onClick.AddListener(facebook.OnButtonClicked);
+			var play = Fill(Make<PlayAccountSettingEntity>("playAccount", settings.gameObject));
+			play.buttonColorOn = Color.green;
+			play.buttonColorOff = Color.white;
+			play.googlePlayIcon = Sprite("googlePlay");
+			play.gameCenterIcon = Sprite("gameCenter");
+			play.button.AddComponent<Button>().onClick.AddListener(play.OnButtonClicked);
+			var delete = Fill(Make<DeleteAccountSettingEntity>("deleteAccount", settings.gameObject));
+			delete.buttonImage.gameObject.AddComponent<Button>().onClick.AddListener(delete.OnButtonClicked);
+			var reset = Fill(Make<ResetAccountSettingEntity>("resetAccount", settings.gameObject));
+			reset.buttonImage.gameObject.AddComponent<Button>().onClick.AddListener(reset.OnButtonClicked);
 		}
 
 		/// <summary>A tab page of a collection (not in the window's list) with its tab button.</summary>
