@@ -82,17 +82,11 @@ namespace Player
 			return b;
 		}
 
-		static void UnitPage(Page page)
+		static void UnitPage(UnitPage page)
 		{
-			GameObject button = Prefab<Button>("unitButton").gameObject;
-			button.AddComponent<Image>();
-			var s = page as BattleStartUnitPage;
-			var submit = Make<Button>("submitButton", page.gameObject).onClick;
-			if (s != null) s.unitButtonPrefab = button;
-			if (s != null) submit.AddListener(s.Submit);
-			var d = page as BattleDefenseUnitPage;
-			if (d != null) d.unitButtonPrefab = button;
-			if (d != null) submit.AddListener(d.Submit);
+			page.unitButtonPrefab = Prefab<Button>("unitButton").gameObject;
+			page.unitButtonPrefab.AddComponent<Image>();
+			Make<Button>("submitButton", page.gameObject).onClick.AddListener(page.Submit);
 		}
 
 		/// <summary>A unit: UnitController and its Animator on the root, shadow, UI container, agent, sounds, mesh.</summary>
