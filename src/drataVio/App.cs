@@ -323,6 +323,8 @@ namespace drataVio
 					{
 						// The server names polymorphic types in "$type"; the action's binder maps them.
 						parsedData = JsonConvert.DeserializeObject<Response<T>>(raw, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, Binder = action.GetBinder() });
+						// An empty body or one without a result is no reply the action can read.
+						if (parsedData == null || parsedData.result == null) throw new JsonSerializationException("reply without result");
 					}
 					catch (Exception e)
 					{

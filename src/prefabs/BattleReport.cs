@@ -1,8 +1,6 @@
-using drataVio.battle;
 using drataVio.core.actions;
 using drataVio.models;
 using drataVio.models.profiles;
-using scene;
 using scene.ui;
 using UnityEngine.UI;
 
@@ -17,7 +15,6 @@ namespace prefabs
 
 		public Text title;
 		public Text rankPoints;
-		public Button replayButton;
 
 		private GetBattleInfo.Result _battle;
 		private CloseAction _closeAction;
@@ -25,14 +22,13 @@ namespace prefabs
 		public int battleID { get { return _battle.battleID; } }
 
 		/// <summary>
-		/// showReplay offers to play the battle again.
+		/// Every caller passes false for showReplay; the report offers no replay.
 		/// </summary>
 		public void Init(GetBattleInfo.Result battle, bool showReplay)
 		{
 			_battle = battle;
 			title.text = Models.i18n.Get(GetTag());
 			rankPoints.text = battle.battle.rankPoints.ToString("N0");
-			replayButton.gameObject.SetActive(showReplay);
 		}
 
 		/// <summary>
@@ -68,12 +64,6 @@ namespace prefabs
 			{
 				UiController.overlay.HideFullscreen();
 			}
-		}
-
-		public void Replay()
-		{
-			UiController.overlay.HideFullscreen();
-			GameController.instance.GetBattleController().ShowBattlePlay(_battle, GameController.instance.map.gameObject.activeSelf ? BattleReturnFlag.RETURN_TO_MAP : BattleReturnFlag.RETURN_TO_OUTPOST);
 		}
 	}
 }

@@ -13,10 +13,5 @@ namespace prefabs
 			SetData(Models.con.battleUnits, controller.isTypeAssigned, position, maxSetableUnits,
 				(type, count) => controller.OnUnitPageSubmit(position, type, count));
 		}
-
-		public override string GetTitle()
-		{
-			return Models.i18n.Get("battleStartUnit");
-		}
 	}
 }

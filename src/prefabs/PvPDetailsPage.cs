@@ -1,7 +1,6 @@
 using UnityEngine.UI;
 using drataVio.battle;
 using drataVio.core.actions;
-using drataVio.models;
 using scene;
 
 namespace prefabs
@@ -34,11 +33,6 @@ namespace prefabs
 			GameController.instance.GetBattleController().ShowBattleStart(
 				new BattleTargetModel(PVP_SECTOR_ID, _duel.opponent, _duel.units, _duel.positions, _duel.skin),
 				BattleReturnFlag.RETURN_TO_MAP);
-		}
-
-		public override string GetTitle()
-		{
-			return Models.i18n.Get("pvpDetails");
 		}
 	}
 }

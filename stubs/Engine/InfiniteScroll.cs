@@ -1,13 +1,11 @@
 // Stand-in for the InfiniteScroll uGUI component (a recycling list of rows) and its setup interface. The scene builder
-// sets `itemPrototype` (the row object, copied for each row) and may set `instantiateItemCount` (how many rows are
-// made). At Start the rows are made as children, the IInfiniteScrollSetup components of the object get
-// OnPostSetupItems, then onUpdateItem is raised for each row with its index. There is no scrolling input, so the rows
-// keep indices 0..count-1.
+// sets `itemPrototype` (the row object, copied for each row). At Start the rows are made as children, the
+// IInfiniteScrollSetup components of the object get OnPostSetupItems, then onUpdateItem is raised for each row with
+// its index. There is no scrolling input, so the rows keep indices 0..count-1.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
-using UnityEngine.UI;
 
 public interface IInfiniteScrollSetup {
 	void OnPostSetupItems();
@@ -15,12 +13,10 @@ public interface IInfiniteScrollSetup {
 }
 
 public class InfiniteScroll : UIBehaviour {
-	public class OnItemPositionChange : UnityEvent<int, GameObject> {
-	}
+	const int instantiateItemCount = 9;
 
 	public GameObject itemPrototype;
-	public int instantiateItemCount = 9;
-	public OnItemPositionChange onUpdateItem = new OnItemPositionChange();
+	public UnityEvent<int, GameObject> onUpdateItem = new UnityEvent<int, GameObject>();
 
 	List<GameObject> _items = new List<GameObject>();
 
@@ -44,12 +40,10 @@ public class InfiniteScroll : UIBehaviour {
 		SetupItems();
 	}
 
-	// Starts the list again at the given scroll position: the setup components lay out again for the current data
-	// and the rows are filled from index 0. Before Start there is nothing to restart.
+	// Starts the list again: the setup components lay out again for the current data and the rows are filled from
+	// index 0. Before Start there is nothing to restart.
 	public void Restart(Vector2 normalizedPosition) {
 		if (_items.Count == 0) return;
-		ScrollRect scrollRect = transform.parent == null ? null : transform.parent.GetComponent<ScrollRect>();
-		if (scrollRect != null) scrollRect.normalizedPosition = normalizedPosition;
 		onUpdateItem.RemoveAllListeners();
 		SetupItems();
 	}

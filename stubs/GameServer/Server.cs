@@ -49,7 +49,8 @@ namespace GameServerStandIn {
 	///       items whose "in" fields contain the term (ignoring case) go to the result's "list";
 	///     "models": { name: the model after this action } - it replaces the model, with a higher version, so it is sent;
 	///     "events": [ { "$type": ..., ... } ] - sent with the reply;
-	///     "raw": a body sent as it is instead of JSON.
+	///     "raw": a body sent as it is instead of JSON;
+	///     "drop": true - no reply: the connection is closed (as when it is lost).
 	/// A string "@form.name" in an entry's "result", "results" or "models" is taken as the request's field "name".
 	/// A string "@now", "@now+600" or "@now-60" anywhere in a reply is sent as that UTC time (seconds from now).
 	/// </summary>
@@ -173,6 +174,12 @@ namespace GameServerStandIn {
 				Console.WriteLine("[game server] request: " + request);
 				reply = Answer(request, serverIn);
 			}
+			if (reply == null) {
+				// A promised body that never comes: the client sees the connection end without a reply.
+				response.ContentLength64 = 1;
+				response.Abort();
+				return;
+			}
 
 			response.StatusCode = 200;
 			response.ContentType = "application/json; charset=utf-8";
@@ -188,6 +195,10 @@ namespace GameServerStandIn {
 			var entry = (request.Action == null || actions == null) ? null : actions[request.Action] as JObject;
 			if (entry == null) {
 				return Error("unknown action: " + request.Action, serverIn);
+			}
+			if (entry["drop"] != null) {
+				Console.WriteLine("[game server] reply: none (dropped)");
+				return null;
 			}
 			if (entry["raw"] != null) {
 				Console.WriteLine("[game server] reply: raw body");

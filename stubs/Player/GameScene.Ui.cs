@@ -180,7 +180,6 @@ namespace Player
 			Make<Button>("close", o.sectorLiberation.gameObject).onClick.AddListener(feedback.Next);
 			Make<Button>("close", o.groupWarResult.gameObject).onClick.AddListener(feedback.Next);
 			Make<Button>("close", o.battleReport.gameObject).onClick.AddListener(o.battleReport.Close);
-			o.battleReport.replayButton.onClick.AddListener(o.battleReport.Replay);
 			o.paymentPopup = Make<PaymentPopup>("PaymentPopup", go);
 			return o;
 		}

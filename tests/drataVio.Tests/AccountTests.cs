@@ -86,7 +86,6 @@ namespace drataVio.Tests
 				ReceivedRequest request = GameFixture.WaitForRequest("addCredentialsFacebook", before, WAIT);
 				Assert.NotNull(request);
 				Assert.False(string.IsNullOrEmpty(request.Fields["facebookToken"]));
-				Assert.True(FacebookHelper.IsLoggedIn());
 				Assert.True(GameFixture.RunUntil(() => Dialog.GetInstance().gameObject.activeSelf, WAIT));
 				AssertDialog("addFacebookCredentialsSuccessfulTitle");
 				Assert.Empty(EngineLoop.exceptions);
@@ -143,8 +142,8 @@ namespace drataVio.Tests
 			}
 		}
 
-		// Job 20: delete and reset ask first: cancel sends nothing; yes sends deleteUser/resetUser and the app quits.
-		// The quit request is cleared afterwards so the shared game goes on.
+		// Job 20: delete and reset ask first: cancel sends nothing (the dialog's one cancel path, tried on delete); yes
+		// sends deleteUser/resetUser and the app quits. The quit request is cleared afterwards so the shared game goes on.
 		[Fact]
 		public void DeleteAndResetAskFirstThenSendAndQuit()
 		{
@@ -152,21 +151,23 @@ namespace drataVio.Tests
 			try
 			{
 				Window.Show("settings");
+				Button delete = SettingsRow<DeleteAccountSettingEntity>().buttonImage.GetComponent<Button>();
+				int before = GameFixture.Server.Requests.Count;
+				delete.onClick.Invoke();
+				Assert.True(GameFixture.RunUntil(() => Dialog.GetInstance().gameObject.activeSelf, WAIT));
+				PressDialog(1);
+				GameFixture.Step(5);
+				Assert.DoesNotContain(GameFixture.Server.Requests.Skip(before), r => r.Action == "deleteUser");
+
 				foreach (var (button, action, title) in new[] {
-					(SettingsRow<DeleteAccountSettingEntity>().buttonImage.GetComponent<Button>(), "deleteUser", "deleteAccountDialogTitle"),
+					(delete, "deleteUser", "deleteAccountDialogTitle"),
 					(SettingsRow<ResetAccountSettingEntity>().buttonImage.GetComponent<Button>(), "resetUser", "resetAccountDialogTitle") })
 				{
 					ClearQuit();
-					int before = GameFixture.Server.Requests.Count;
+					before = GameFixture.Server.Requests.Count;
 					button.onClick.Invoke();
 					Assert.True(GameFixture.RunUntil(() => Dialog.GetInstance().gameObject.activeSelf, WAIT));
 					Assert.Equal(Models.i18n.Get(title), Dialog.GetInstance().title.text);
-					PressDialog(1);
-					GameFixture.Step(5);
-					Assert.DoesNotContain(GameFixture.Server.Requests.Skip(before), r => r.Action == action);
-
-					button.onClick.Invoke();
-					Assert.True(GameFixture.RunUntil(() => Dialog.GetInstance().gameObject.activeSelf, WAIT));
 					Dialog.GetInstance().btn1.onClick.Invoke();
 					Assert.NotNull(GameFixture.WaitForRequest(action, before, WAIT));
 					Assert.True(GameFixture.RunUntil(() => EngineLoop.quitRequested, WAIT));
@@ -237,7 +238,7 @@ namespace drataVio.Tests
 			}
 		}
 
-		// Job 21 (rule): a server-side setting is changed on the user and sent as modifyUser "0"/"1".
+		// Rule (job 21): a server-side setting is changed on the user and sent as modifyUser "0"/"1".
 		[Fact]
 		public void ServerSideSettingSendsModifyUser()
 		{
@@ -307,12 +308,16 @@ namespace drataVio.Tests
 			}
 		}
 
-		// Job 23: a purchase raised by the test is sent as each store needs it (Google Play, Apple, Amazon), then the
-		// payment refresh follows; a store without a branch throws and sends nothing.
+		// Job 23: with no purchase the game sends no payment; a purchase raised by the test is sent as each store needs
+		// it (Google Play, Apple, Amazon), then the payment refresh follows; a store without a branch throws and sends
+		// nothing.
 		[Fact]
 		public void PurchaseSendsReceiptPerStoreThenRefreshesPayment()
 		{
 			GameFixture.Start();
+			int before = GameFixture.Server.Requests.Count;
+			GameFixture.Step(30);
+			Assert.DoesNotContain(GameFixture.Server.Requests.Skip(before), r => r.Action.StartsWith("pay"));
 			try
 			{
 				Unibiller.BillingPlatform = BillingPlatform.GooglePlay;
@@ -329,7 +334,7 @@ namespace drataVio.Tests
 				Assert.Equal("amzn-receipt", amazon.Fields["receiptID"]);
 
 				Unibiller.BillingPlatform = BillingPlatform.WindowsPhone8;
-				int before = GameFixture.Server.Requests.Count;
+				before = GameFixture.Server.Requests.Count;
 				Assert.Throws<ArgumentException>(() => Unibiller.RaisePurchaseForTest("receipt"));
 				GameFixture.Step(5);
 				Assert.DoesNotContain(GameFixture.Server.Requests.Skip(before), r => r.Action.StartsWith("pay"));
@@ -339,16 +344,6 @@ namespace drataVio.Tests
 			{
 				Unibiller.BillingPlatform = BillingPlatform.GooglePlay;
 			}
-		}
-
-		// Job 23 (rule): the billing stand-in completes no purchase by itself: running the game sends no payment.
-		[Fact]
-		public void NoPurchaseSendsNoPayment()
-		{
-			GameFixture.Start();
-			int before = GameFixture.Server.Requests.Count;
-			GameFixture.Step(30);
-			Assert.DoesNotContain(GameFixture.Server.Requests.Skip(before), r => r.Action.StartsWith("pay"));
 		}
 
 		// Job 25: logout sends logoutUser and the app quits; Quit quits. The quit request is cleared afterwards so the

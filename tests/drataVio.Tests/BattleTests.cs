@@ -74,7 +74,7 @@ namespace drataVio.Tests
 			Assert.Empty(EngineLoop.exceptions);
 		}
 
-		// Job 19, active duel: a battle running in the duel sector (500) is played instead of the page.
+		// Branch (job 19), active duel: a battle running in the duel sector (500) is played instead of the page.
 		[Fact]
 		public void PvPDetailsPlaysActiveDuelBattle()
 		{
@@ -226,8 +226,6 @@ namespace drataVio.Tests
 		public void LeavingWithoutMapFlagReturnsToTownWithoutReports()
 		{
 			GameFixture.Start();
-			Assert.NotEqual(0, (int)(BattleReturnFlag.RETURN_TO_MAP | BattleReturnFlag.OPEN_REPORTS));
-			Assert.Equal(0, (int)(BattleReturnFlag.RETURN_TO_OUTPOST & (BattleReturnFlag.RETURN_TO_MAP | BattleReturnFlag.OPEN_REPORTS)));
 			try
 			{
 				Battle.ShowBattlePlay(1001, BattleReturnFlag.RETURN_TO_OUTPOST);

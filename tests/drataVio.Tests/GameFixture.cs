@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using GameServerStandIn;
@@ -7,14 +6,14 @@ using scene.ui;
 using UnityEngine;
 
 // One running game for the whole test process: the models, UiController and App keep static state, so tests run one
-// at a time ([assembly: CollectionBehavior(DisableTestParallelization = true)] in Rules/AssemblyInfo.cs).
+// at a time. Both that and the fresh GAME_DATA_PATH are set in Rules/AssemblyInfo.cs.
 
 namespace drataVio.Tests
 {
 	/// <summary>
-	/// The game started once per test process as the Player starts it: a fresh GAME_DATA_PATH, the game server
-	/// stand-in on loopback (GAME_SERVER_URL), the Player's scenes, LoadingScreen loaded and the frame loop stepped
-	/// until the Game scene is loaded and UiController.InitializedEvent fired. Call Start() first in every test.
+	/// The game started once per test process as the Player starts it: the game server stand-in on loopback
+	/// (GAME_SERVER_URL), the Player's scenes, LoadingScreen loaded and the frame loop stepped until the Game scene is
+	/// loaded and UiController.InitializedEvent fired. Call Start() first in every test.
 	/// </summary>
 	public static class GameFixture
 	{
@@ -36,8 +35,6 @@ namespace drataVio.Tests
 			{
 				if (started) return;
 				started = true;
-				if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_PATH")))
-					Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "drataVio.Tests." + Guid.NewGuid().ToString("N")));
 				DataPath = Application.persistentDataPath;
 				Server = new Server();
 				// Set before any App code runs: App reads it in a static initializer.

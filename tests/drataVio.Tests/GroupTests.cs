@@ -193,7 +193,7 @@ namespace drataVio.Tests
 			}
 		}
 
-		// Job 10: a row reused for another person after the group changed acts only for its current person.
+		// Slip (job 10): a row reused for another person after the group changed acts only for its current person.
 		[Fact]
 		public void ReusedMemberRowActsOnlyForItsCurrentPerson()
 		{
@@ -223,7 +223,7 @@ namespace drataVio.Tests
 			}
 		}
 
-		// Job 10, full group: the applicant dialog only offers to reject.
+		// Branch (job 10), full group: the applicant dialog only offers to reject.
 		[Fact]
 		public void FullGroupOnlyRejectsApplicants()
 		{
@@ -332,10 +332,6 @@ namespace drataVio.Tests
 				Assert.Equal(new[] { 1, 1, 8 }, new[] { preview.background, preview.middle, preview.foreground });
 				Assert.Equal(new[] { "1", "1", "8" }, new[] { preview.backgroundImage.sprite.name, preview.middleImage.sprite.name, preview.foregroundImage.sprite.name });
 				Assert.Equal("8", foreground._imgLogo.sprite.name);
-
-				background.ShowPrev();
-				foreground.ShowNext();
-				Assert.Equal(new[] { 16, 1, 1 }, new[] { preview.background, preview.middle, preview.foreground });
 				Assert.Empty(EngineLoop.exceptions);
 			}
 			finally

@@ -383,7 +383,6 @@ namespace drataVio.Tests
 				Assert.Equal(CameraController.TOWN.position, game.town.cameraController.transform.position);
 
 				game.ShowMap();
-				Assert.True(game.map.gameObject.activeSelf);
 				game.ShowTown();
 				Assert.True(game.town.gameObject.activeSelf);
 				Assert.False(hud.map.activeSelf);

@@ -55,7 +55,7 @@ namespace drataVio.core {
 		private string _accessToken;
 			
 		public Token () {
-			// Computed once per instance; ToString returns the same value afterwards.
+			// Computed once per instance; Update replaces it with the server's token.
 			_accessToken = BuildAccessToken();
 		}
 		

@@ -68,7 +68,7 @@ public sealed class Group : ChangeEventSource<Group>, IGroupProfileable {
         /// </summary>
         public bool HasUserRight(Rights right) {
                 Member me;
-                return right == Rights.EDIT_MEMBER && members.TryGetValue(Models.user.userID, out me) && (me.boss || me.vice);
+                return members.TryGetValue(Models.user.userID, out me) && (me.boss || me.vice);
         }
 }
 }

@@ -3,16 +3,13 @@ using System.Linq;
 
 namespace drataVio.models {
 /// <summary>
-/// The two unit classes; ToString gives the server's name, as in Town.NextEntry.clazz.
+/// The two unit classes, battle and defense.
 /// </summary>
 public sealed class UnitClass {
-        public static readonly UnitClass BATTLE = new UnitClass("unitBattle");
-        public static readonly UnitClass DEFENSE = new UnitClass("unitDefense");
+        public static readonly UnitClass BATTLE = new UnitClass();
+        public static readonly UnitClass DEFENSE = new UnitClass();
 
-        private readonly string _name;
-
-        private UnitClass(string name) {
-                _name = name;
+        private UnitClass() {
         }
 
         /// <summary>
@@ -22,10 +19,6 @@ public sealed class UnitClass {
                 List<Constants.Unit> types = this == BATTLE ? Models.con.battleUnits : Models.con.defenseUnits;
                 Dictionary<string, int> units = Models.town.GetUnits();
                 return types.Sum(u => units.ContainsKey(u.type) ? units[u.type] : 0);
-        }
-
-        public override string ToString() {
-                return _name;
         }
 }
 }

@@ -3,13 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine.Analytics {
-	public enum AnalyticsResult { Ok }
-
 	public static class Analytics {
-		public static AnalyticsResult CustomEvent(string customEventName, IDictionary<string, object> eventData) {
+		public static void CustomEvent(string customEventName, IDictionary<string, object> eventData) {
 			string data = eventData == null ? string.Empty : string.Join(", ", eventData.Select(kv => kv.Key + "=" + kv.Value));
 			Debug.Log("Analytics.CustomEvent " + customEventName + " {" + data + "}");
-			return AnalyticsResult.Ok;
 		}
 	}
 }

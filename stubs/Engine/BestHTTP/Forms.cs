@@ -1,6 +1,5 @@
 // Stand-in for BestHTTP.Forms: the fields of a request's form. Sent url-encoded (HTTPUrlEncodedForm), or as
-// multipart/form-data (HTTPMultiPartForm); a plain HTTPFormBase is sent multipart when it holds binary data,
-// else url-encoded.
+// multipart/form-data (HTTPMultiPartForm).
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
@@ -23,25 +22,27 @@ namespace BestHTTP.Forms {
 			Fields.Add(new HTTPFieldData { Name = fieldName, Text = value });
 		}
 
-		public void AddBinaryData(string fieldName, byte[] content, string fileName = null, string mimeType = null) {
+		public void AddBinaryData(string fieldName, byte[] content, string fileName, string mimeType) {
 			Fields.Add(new HTTPFieldData { Name = fieldName, Binary = content, FileName = fileName, MimeType = mimeType ?? "application/octet-stream" });
 			HasBinary = true;
 		}
 
-		public virtual void CopyFrom(HTTPFormBase fields) {
+		public void CopyFrom(HTTPFormBase fields) {
 			Fields = new List<HTTPFieldData>(fields.Fields);
 			HasBinary = fields.HasBinary;
 		}
 
+		// Url-encoded; binary data is sent only by a multipart form.
 		internal virtual HttpContent ToContent() {
-			return HasBinary ? MultiPart() : UrlEncoded();
-		}
-
-		protected HttpContent UrlEncoded() {
 			return new FormUrlEncodedContent(Fields.Where(f => f.Binary == null).Select(f => new KeyValuePair<string, string>(f.Name, f.Text ?? string.Empty)));
 		}
+	}
 
-		protected HttpContent MultiPart() {
+	public class HTTPUrlEncodedForm : HTTPFormBase {
+	}
+
+	public class HTTPMultiPartForm : HTTPFormBase {
+		internal override HttpContent ToContent() {
 			var content = new MultipartFormDataContent();
 			foreach (HTTPFieldData field in Fields) {
 				if (field.Binary == null) {
@@ -54,18 +55,6 @@ namespace BestHTTP.Forms {
 				else content.Add(part, field.Name, field.FileName);
 			}
 			return content;
-		}
-	}
-
-	public class HTTPUrlEncodedForm : HTTPFormBase {
-		internal override HttpContent ToContent() {
-			return UrlEncoded();
-		}
-	}
-
-	public class HTTPMultiPartForm : HTTPFormBase {
-		internal override HttpContent ToContent() {
-			return MultiPart();
 		}
 	}
 }

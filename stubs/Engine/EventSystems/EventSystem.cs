@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.EventSystems: the event system of the UI. There is no pointer input and no renderer, so
-// RaycastAll finds no UI under the pointer unless a test has put results into `hitsForTest`.
+// nothing is selected and RaycastAll finds no UI under the pointer.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems {
@@ -9,31 +9,20 @@ namespace UnityEngine.EventSystems {
 	public class EventSystem : UIBehaviour {
 		static EventSystem s_Current;
 
-		// Every UI scene has one; when the scene builder made none, one is made on first use.
+		// Every UI scene has one; it is made on first use.
 		public static EventSystem current {
 			get {
 				if (s_Current == null) s_Current = new GameObject("EventSystem").AddComponent<EventSystem>();
 				return s_Current;
 			}
-			set { s_Current = value; }
 		}
 
-		void OnEnable() {
-			if (s_Current == null) s_Current = this;
-		}
-
-		// Test setter: what RaycastAll reports as UI under the pointer.
-		public List<RaycastResult> hitsForTest = new List<RaycastResult>();
-
-		public GameObject currentSelectedGameObject { get; private set; }
-
-		public void SetSelectedGameObject(GameObject selected) {
-			currentSelectedGameObject = selected;
+		public GameObject currentSelectedGameObject {
+			get { return null; }
 		}
 
 		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults) {
 			raycastResults.Clear();
-			raycastResults.AddRange(hitsForTest);
 		}
 	}
 
@@ -45,6 +34,5 @@ namespace UnityEngine.EventSystems {
 	}
 
 	public struct RaycastResult {
-		public GameObject gameObject { get; set; }
 	}
 }

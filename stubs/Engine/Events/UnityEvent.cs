@@ -40,7 +40,6 @@ namespace UnityEngine.Events {
 
 	public class UnityEvent<T0> : UnityEventBase {
 		public void AddListener(UnityAction<T0> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
 
 		public void Invoke(T0 arg0) {
 			foreach (Delegate call in Calls()) ((UnityAction<T0>) call)(arg0);
@@ -49,7 +48,6 @@ namespace UnityEngine.Events {
 
 	public class UnityEvent<T0, T1> : UnityEventBase {
 		public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-		public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
 
 		public void Invoke(T0 arg0, T1 arg1) {
 			foreach (Delegate call in Calls()) ((UnityAction<T0, T1>) call)(arg0, arg1);

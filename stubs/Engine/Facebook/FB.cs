@@ -5,19 +5,16 @@ using UnityEngine;
 
 namespace Facebook.Unity {
 	public delegate void InitDelegate();
-	public delegate void HideUnityDelegate(bool isUnityShown);
 	public delegate void FacebookDelegate<T>(T result);
 
 	public class AccessToken {
-		public AccessToken(string tokenString, string userId) {
+		public AccessToken(string tokenString) {
 			TokenString = tokenString;
-			UserId = userId;
 		}
 
 		public static AccessToken CurrentAccessToken { get; internal set; }
 
 		public string TokenString { get; private set; }
-		public string UserId { get; private set; }
 	}
 
 	public interface ILoginResult {
@@ -35,20 +32,20 @@ namespace Facebook.Unity {
 			get { return AccessToken.CurrentAccessToken != null; }
 		}
 
-		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null) {
+		public static void Init(InitDelegate onInitComplete) {
 			IsInitialized = true;
-			if (onInitComplete != null) onInitComplete();
+			onInitComplete();
 		}
 
 		public static void ActivateApp() {
 			Debug.Log("FB.ActivateApp");
 		}
 
-		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) {
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback) {
 			string userId = "Facebook." + SystemInfo.deviceUniqueIdentifier;
-			AccessToken.CurrentAccessToken = new AccessToken("local-token." + userId, userId);
-			Debug.Log("FB: logged in as " + userId + " with " + string.Join(",", permissions ?? new string[0]));
-			if (callback != null) callback(new LoginResult { AccessToken = AccessToken.CurrentAccessToken });
+			AccessToken.CurrentAccessToken = new AccessToken("local-token." + userId);
+			Debug.Log("FB: logged in as " + userId + " with " + string.Join(",", permissions));
+			callback(new LoginResult { AccessToken = AccessToken.CurrentAccessToken });
 		}
 	}
 }

@@ -32,29 +32,18 @@ namespace GooglePlayGames {
 	}
 
 	public class PlayGamesPlatform : ISocialPlatform {
-		static PlayGamesPlatform sInstance;
-
 		readonly PlayGamesLocalUser _localUser = new PlayGamesLocalUser();
 		readonly ISocialPlatform _reports = new LocalPlatform("GooglePlay");
 
-		PlayGamesPlatform(PlayGamesClientConfiguration configuration) {
-		}
-
-		public static PlayGamesPlatform Instance {
-			get {
-				if (sInstance == null) sInstance = new PlayGamesPlatform(new PlayGamesClientConfiguration());
-				return sInstance;
-			}
-		}
+		public static PlayGamesPlatform Instance { get; private set; }
 
 		// Only the first call counts, as with the SDK.
 		public static void InitializeInstance(PlayGamesClientConfiguration configuration) {
-			if (sInstance == null) sInstance = new PlayGamesPlatform(configuration);
+			if (Instance == null) Instance = new PlayGamesPlatform();
 		}
 
-		public static PlayGamesPlatform Activate() {
+		public static void Activate() {
 			Social.Active = Instance;
-			return Instance;
 		}
 
 		public ILocalUser localUser {

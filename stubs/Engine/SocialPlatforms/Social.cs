@@ -5,8 +5,7 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine {
 	public static class Social {
-		// Until a platform is activated, a local one answers.
-		public static ISocialPlatform Active { get; set; } = new LocalPlatform();
+		public static ISocialPlatform Active { get; set; }
 
 		public static ILocalUser localUser {
 			get { return Active.localUser; }
@@ -52,7 +51,7 @@ namespace UnityEngine.SocialPlatforms {
 		public string id { get; private set; }
 		public bool authenticated { get; private set; }
 
-		public virtual void Authenticate(Action<bool> callback) {
+		public void Authenticate(Action<bool> callback) {
 			id = _platform + "." + SystemInfo.deviceUniqueIdentifier;
 			authenticated = true;
 			Debug.Log(_platform + ": signed in as " + id);
@@ -73,11 +72,8 @@ namespace UnityEngine.SocialPlatforms {
 	internal class LocalPlatform : ISocialPlatform {
 		readonly ILocalUser _localUser;
 
-		public LocalPlatform(string name = "Local") : this(new LocalUser(name)) {
-		}
-
-		public LocalPlatform(ILocalUser localUser) {
-			_localUser = localUser;
+		public LocalPlatform(string name) {
+			_localUser = new LocalUser(name);
 		}
 
 		public ILocalUser localUser {

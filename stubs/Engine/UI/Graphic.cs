@@ -4,7 +4,7 @@ using UnityEngine.EventSystems;
 namespace UnityEngine.UI {
 	[RequireComponent(typeof(RectTransform))]
 	public abstract class Graphic : UIBehaviour {
-		public virtual Color color { get; set; } = Color.white;
+		public Color color { get; set; } = Color.white;
 
 		public RectTransform rectTransform {
 			get { return transform as RectTransform; }
@@ -26,7 +26,7 @@ namespace UnityEngine.UI {
 		string _text = string.Empty;
 
 		// As in the engine, null is kept as the empty text.
-		public virtual string text {
+		public string text {
 			get { return _text; }
 			set { _text = value ?? string.Empty; }
 		}

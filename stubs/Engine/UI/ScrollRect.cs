@@ -6,8 +6,6 @@ namespace UnityEngine.UI {
 		public enum MovementType { Unrestricted, Elastic, Clamped }
 
 		public MovementType movementType { get; set; } = MovementType.Elastic;
-		// (0, 1) is the top left of the content.
-		public Vector2 normalizedPosition { get; set; }
 	}
 
 	public abstract class LayoutGroup : UIBehaviour {

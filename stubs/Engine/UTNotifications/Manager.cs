@@ -6,30 +6,19 @@ namespace UTNotifications {
 	public class Manager {
 		public delegate void OnSendRegistrationIdHandler(string providerName, string registrationId);
 
-		static Manager s_Instance;
-
-		public static Manager Instance {
-			get {
-				if (s_Instance == null) s_Instance = new Manager();
-				return s_Instance;
-			}
-		}
+		public static readonly Manager Instance = new Manager();
 
 		public event OnSendRegistrationIdHandler OnSendRegistrationId;
 
-		public bool NotificationsEnabled { get; private set; } = true;
-
-		public bool Initialize(bool willHandleReceivedNotifications, int startId = 0, bool incrementalId = false) {
-			string providerName = Application.platform == RuntimePlatform.IPhonePlayer ? "APNS" : "GooglePlay";
+		public void Initialize(bool willHandleReceivedNotifications, int startId, bool incrementalId) {
+			string providerName = "GooglePlay";
 			string registrationId = "local-push." + SystemInfo.deviceUniqueIdentifier;
 			EngineLoop.RunOnMainThread(() => {
 				if (OnSendRegistrationId != null) OnSendRegistrationId(providerName, registrationId);
 			});
-			return true;
 		}
 
 		public void SetNotificationsEnabled(bool enabled) {
-			NotificationsEnabled = enabled;
 		}
 	}
 }

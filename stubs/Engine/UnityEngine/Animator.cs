@@ -1,15 +1,13 @@
 // Stand-in for the engine's Animator, AnimatorStateInfo, AnimationEvent and StateMachineBehaviour. No animation
-// curves: the Animator records what the code asks of it and runs states by a plain rule.
+// curves: the Animator runs states by a plain rule.
 //
-// Recorded for tests: played (each Play/CrossFade state), triggers (each SetTrigger), the parameter values
-// (GetBool/GetInteger/GetFloat) and currentState.
 // States (the controller asset's part, registered by the Player's scene builders, shared by every Animator):
 //   Animator.AddStateBehaviour<T>(state)   a StateMachineBehaviour of the state (one instance per Animator);
 //   Animator.AddClipEvent(state, function)  an animation event at the end of the state's clip.
 // Rule:
 // - Play(state) (and SetTrigger(name) when a state of that name is registered) makes it the current state: the
 //   previous one exits (OnStateExit), the new one enters (OnStateEnter); after Animator.stateLength seconds of game
-//   time (0.5 s) its clip ends and each clip event is sent to the object (SendMessage, with an AnimationEvent whose
+//   time (0.5 s) its clip ends and each clip event is sent to the object's scripts (with an AnimationEvent whose
 //   animatorStateInfo is that state). The state stays current until the next Play.
 // - A bool parameter is a state of the same name while it is true: at the next Animator update it enters, each
 //   frame it gets OnStateUpdate (normalizedTime = seconds in the state / stateLength, so a loop per stateLength),
@@ -24,19 +22,16 @@ namespace UnityEngine
 {
 	public class Animator : Behaviour
 	{
-		/// <summary>Length of every state's clip, in seconds of game time.</summary>
-		public static float stateLength = 0.5f;
+		const float stateLength = 0.5f;
 
 		static readonly Dictionary<int, string> hashNames = new Dictionary<int, string>();
 		static readonly Dictionary<string, List<Type>> stateBehaviours = new Dictionary<string, List<Type>>();
 		static readonly Dictionary<string, List<string>> clipEvents = new Dictionary<string, List<string>>();
 
-		public static void AddStateBehaviour<T>(string state) where T : StateMachineBehaviour { AddStateBehaviour(state, typeof(T)); }
-
-		public static void AddStateBehaviour(string state, Type behaviourType)
+		public static void AddStateBehaviour<T>(string state) where T : StateMachineBehaviour
 		{
 			if (!stateBehaviours.ContainsKey(state)) stateBehaviours[state] = new List<Type>();
-			stateBehaviours[state].Add(behaviourType);
+			stateBehaviours[state].Add(typeof(T));
 		}
 
 		public static void AddClipEvent(string state, string functionName)
@@ -51,15 +46,9 @@ namespace UnityEngine
 			{
 				int h = (int)2166136261;
 				foreach (char c in name) h = (h ^ c) * 16777619;
-				lock (hashNames) hashNames[h] = name;
+				hashNames[h] = name;
 				return h;
 			}
-		}
-
-		static string NameOf(int hash)
-		{
-			string n;
-			lock (hashNames) return hashNames.TryGetValue(hash, out n) ? n : hash.ToString();
 		}
 
 		class State
@@ -70,52 +59,27 @@ namespace UnityEngine
 			public List<StateMachineBehaviour> behaviours;
 		}
 
-		public readonly List<string> played = new List<string>();
-		public readonly List<string> triggers = new List<string>();
 		readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-		readonly Dictionary<string, int> ints = new Dictionary<string, int>();
-		readonly Dictionary<string, float> floats = new Dictionary<string, float>();
 		readonly Dictionary<string, StateMachineBehaviour> instances = new Dictionary<string, StateMachineBehaviour>();
 		readonly List<State> boolStates = new List<State>();
 		[NonSerialized] State current;
 		[NonSerialized] double time;
 
-		public float speed { get; set; } = 1;
-
-		public string currentState { get { return current == null ? null : current.name; } }
-
 		public double GetTime() { return time; }
 
 		public void Play(string stateName) { Enter(stateName); }
-		public void Play(string stateName, int layer) { Enter(stateName); }
-		public void Play(string stateName, int layer, float normalizedTime) { Enter(stateName); }
-		public void Play(int stateNameHash) { Enter(NameOf(stateNameHash)); }
-		public void CrossFade(string stateName, float transitionDuration) { Enter(stateName); }
 
 		public void SetTrigger(string name)
 		{
-			triggers.Add(name);
 			if (stateBehaviours.ContainsKey(name) || clipEvents.ContainsKey(name)) Enter(name);
 		}
 
-		public void SetTrigger(int id) { SetTrigger(NameOf(id)); }
-		public void ResetTrigger(string name) { triggers.Remove(name); }
+		public void SetBool(int id, bool value) { bools[hashNames[id]] = value; }
 
-		public void SetBool(string name, bool value) { bools[name] = value; }
-		public void SetBool(int id, bool value) { SetBool(NameOf(id), value); }
-		public bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
-		public bool GetBool(int id) { return GetBool(NameOf(id)); }
-		public void SetInteger(string name, int value) { ints[name] = value; }
-		public void SetInteger(int id, int value) { SetInteger(NameOf(id), value); }
-		public int GetInteger(string name) { int v; return ints.TryGetValue(name, out v) ? v : 0; }
-		public void SetFloat(string name, float value) { floats[name] = value; }
-		public void SetFloat(int id, float value) { SetFloat(NameOf(id), value); }
-		public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0; }
-
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return Info(current); }
+		bool GetBool(string name) { bool v; return bools.TryGetValue(name, out v) && v; }
 
 		/// <summary>Resets the animator: no current state, bool states left without callbacks.</summary>
-		public void Rebind()
+		internal void Rebind()
 		{
 			current = null;
 			boolStates.Clear();
@@ -123,7 +87,6 @@ namespace UnityEngine
 
 		AnimatorStateInfo Info(State s)
 		{
-			if (s == null) return new AnimatorStateInfo(null, 0);
 			return new AnimatorStateInfo(s.name, (float)((time - s.start) / stateLength));
 		}
 
@@ -142,7 +105,6 @@ namespace UnityEngine
 
 		void Enter(string state)
 		{
-			played.Add(state);
 			if (current != null) Exit(current);
 			current = new State { name = state, start = time, behaviours = BehavioursOf(state) };
 			AnimatorStateInfo info = Info(current);
@@ -157,7 +119,7 @@ namespace UnityEngine
 
 		internal override void EngineUpdate()
 		{
-			time += Time.deltaTime * speed;
+			time += Time.deltaTime;
 
 			foreach (State s in boolStates.ToList())
 				if (!GetBool(s.name))
@@ -190,8 +152,8 @@ namespace UnityEngine
 				List<string> events;
 				if (clipEvents.TryGetValue(c.name, out events))
 					foreach (string fn in events)
-						if (!destroyed && gameObject.activeInHierarchy)
-							gameObject.SendMessage(fn, new AnimationEvent { functionName = fn, animatorStateInfo = Info(c) }, SendMessageOptions.DontRequireReceiver);
+						foreach (MonoBehaviour mb in gameObject.components.OfType<MonoBehaviour>().ToList())
+							if (!mb.destroyed && gameObject.activeInHierarchy) EngineLoop.SendTo(mb, fn, new AnimationEvent { animatorStateInfo = ci });
 			}
 		}
 	}
@@ -207,20 +169,12 @@ namespace UnityEngine
 			_normalizedTime = normalizedTime;
 		}
 
-		public bool IsName(string name) { return _name != null && (name == _name || name == "Base Layer." + _name); }
+		public bool IsName(string name) { return name == _name; }
 		public float normalizedTime { get { return _normalizedTime; } }
-		public float length { get { return Animator.stateLength; } }
-		public int shortNameHash { get { return _name == null ? 0 : Animator.StringToHash(_name); } }
-		public int fullPathHash { get { return _name == null ? 0 : Animator.StringToHash("Base Layer." + _name); } }
-		public bool loop { get { return false; } }
 	}
 
 	public sealed class AnimationEvent
 	{
-		public string functionName { get; set; }
-		public string stringParameter { get; set; }
-		public float floatParameter { get; set; }
-		public int intParameter { get; set; }
 		public AnimatorStateInfo animatorStateInfo { get; set; }
 	}
 

@@ -1,6 +1,5 @@
 // Stand-in for the engine's Component, Behaviour, MonoBehaviour (coroutines, Invoke by name), Transform and
 // RectTransform. The messages (Awake, OnEnable, Start, Update, ...) are called by EngineLoop by reflection.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,14 +16,10 @@ namespace UnityEngine
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 
 		public T GetComponent<T>() { return go.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T[] GetComponents<T>() { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return go.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 		public bool CompareTag(string tag) { return go.CompareTag(tag); }
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(methodName, value, options); }
 
 		/// <summary>Engine components that act each frame (Animator, NavMeshAgent) override this; EngineLoop calls it for active ones.</summary>
 		internal virtual void EngineUpdate() { }
@@ -54,27 +49,12 @@ namespace UnityEngine
 		internal bool awoken, started, enableCalled;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine); }
-
-		public Coroutine StartCoroutine(string methodName, object value = null)
-		{
-			object r = EngineLoop.CallMethod(this, methodName, value == null ? new object[0] : new[] { value });
-			return r is IEnumerator ? StartCoroutine((IEnumerator)r) : null;
-		}
-
 		public void StopCoroutine(Coroutine routine) { EngineLoop.StopCoroutines(this, c => c == routine); }
-		public void StopCoroutine(IEnumerator routine) { EngineLoop.StopCoroutines(this, c => c.routine == routine); }
-		public void StopCoroutine(string methodName) { EngineLoop.StopCoroutines(this, c => c.methodName == methodName); }
 		public void StopAllCoroutines() { EngineLoop.StopCoroutines(this, c => true); }
 
 		/// <summary>Calls the named method (any access, no parameters) after time seconds of game time.</summary>
 		public void Invoke(string methodName, float time) { EngineLoop.AddInvoke(this, methodName, time, -1); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineLoop.AddInvoke(this, methodName, time, repeatRate); }
-		public void CancelInvoke() { EngineLoop.CancelInvokes(this, null); }
-		public void CancelInvoke(string methodName) { EngineLoop.CancelInvokes(this, methodName); }
-		public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
-		public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public class Transform : Component, IEnumerable
@@ -106,7 +86,6 @@ namespace UnityEngine
 		public virtual Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
 		public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
 		public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-		public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 
 		public Vector3 lossyScale
 		{
@@ -125,10 +104,6 @@ namespace UnityEngine
 			set { _localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
 
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 
@@ -138,8 +113,6 @@ namespace UnityEngine
 			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
 		}
 
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
 		/// <summary>Setting the parent keeps the world position, as SetParent(parent, true).</summary>
 		public Transform parent { get { return parentT; } set { SetParent(value, true); } }
@@ -150,35 +123,14 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return children[index]; }
 
-		public int GetSiblingIndex() { return parentT == null ? 0 : parentT.children.IndexOf(this); }
-
-		public void SetSiblingIndex(int index)
-		{
-			if (parentT == null) return;
-			parentT.children.Remove(this);
-			parentT.children.Insert(Mathf.Clamp(index, 0, parentT.children.Count), this);
-		}
-
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-		public bool IsChildOf(Transform parent)
+		bool IsChildOf(Transform parent)
 		{
 			for (Transform t = this; t != null; t = t.parentT) if (t == parent) return true;
 			return false;
 		}
 
-		/// <summary>A direct child by name, or a path "a/b" below this one.</summary>
-		public Transform Find(string name)
-		{
-			Transform t = this;
-			foreach (string part in name.Split('/'))
-			{
-				t = t.children.FirstOrDefault(c => c.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
+		/// <summary>A direct child by name.</summary>
+		public Transform Find(string name) { return children.FirstOrDefault(c => c.name == name); }
 
 		public void SetParent(Transform parent) { SetParent(parent, true); }
 
@@ -217,40 +169,29 @@ namespace UnityEngine
 			if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, worldUp);
 		}
 
-		public void LookAt(Transform target) { LookAt(target.position); }
-
 		/// <summary>Rotates by the euler angles in local space.</summary>
 		public void Rotate(float xAngle, float yAngle, float zAngle) { _localRotation = _localRotation * Quaternion.Euler(xAngle, yAngle, zAngle); }
-		public void Rotate(Vector3 eulers) { Rotate(eulers.x, eulers.y, eulers.z); }
 
 		/// <summary>Moves along the object's own axes.</summary>
-		public void Translate(Vector3 translation) { position += TransformDirection(translation); }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
+		public void Translate(Vector3 translation) { position += rotation * translation; }
 
 		/// <summary>Direct children, a snapshot taken when enumeration starts.</summary>
 		public IEnumerator GetEnumerator() { return new List<Transform>(children).GetEnumerator(); }
 	}
 
 	/// <summary>
-	/// A UI object's transform. Plain layout: anchoredPosition is the local x/y, rect is sizeDelta around the pivot;
+	/// A UI object's transform. Plain layout: anchoredPosition is the local x/y, rect is sizeDelta around the centre;
 	/// no anchoring or layout computation.
 	/// </summary>
 	public class RectTransform : Transform
 	{
 		public Vector2 sizeDelta { get; set; }
-		public Vector2 anchorMin { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 anchorMax { get; set; } = new Vector2(0.5f, 0.5f);
-		public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
 
 		internal override void CopyLocal(Transform other)
 		{
 			base.CopyLocal(other);
 			RectTransform r = other as RectTransform;
-			if (r == null) return;
-			sizeDelta = r.sizeDelta;
-			anchorMin = r.anchorMin;
-			anchorMax = r.anchorMax;
-			pivot = r.pivot;
+			if (r != null) sizeDelta = r.sizeDelta;
 		}
 
 		public Vector2 anchoredPosition
@@ -259,15 +200,6 @@ namespace UnityEngine
 			set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
 		}
 
-		public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
-
-		public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-
-		public void SetSizeWithCurrentAnchors(RectTransform.Axis axis, float size)
-		{
-			sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-		}
-
-		public enum Axis { Horizontal = 0, Vertical = 1 }
+		public Rect rect { get { return new Rect(-sizeDelta.x / 2, -sizeDelta.y / 2, sizeDelta.x, sizeDelta.y); } }
 	}
 }

@@ -13,8 +13,8 @@
 //   [SerializeField], not [NonSerialized], not readonly) that is null is filled: a project component type -> the
 //   live one of that type (an active one first), else a new child object carrying it; GameObject/Transform -> a new
 //   child object (named after the field); an engine component -> a new child carrying it (Animator, NavMeshAgent,
-//   Rigidbody, Camera: the object's own); an engine asset (Sprite, Material, Texture2D, AudioClip, ...) -> a blank
-//   one; string -> ""; arrays and lists -> empty; [Serializable] project classes and engine helper classes -> new.
+//   Rigidbody, Camera: the object's own); an engine asset (Sprite, Texture2D, AudioMixer) -> a blank one;
+//   string -> ""; arrays and lists -> empty; [Serializable] project classes and engine helper classes -> new.
 //   A child made under a RectTransform gets a RectTransform.
 // - Instantiate copies the object tree: every component field (public and private; not [NonSerialized] or
 //   readonly) is copied; references to objects and components inside the copied tree point at the copy; arrays,
@@ -40,7 +40,7 @@ namespace UnityEngine
 		static string pendingScene;
 		static AsyncOperation pendingSceneOp;
 		static bool quit;
-		internal static int frame;
+		static int frame;
 
 		/// <summary>Exceptions thrown by scripts during messages, coroutines and queued actions (for tests).</summary>
 		public static readonly List<Exception> exceptions = new List<Exception>();
@@ -68,8 +68,7 @@ namespace UnityEngine
 			{
 				if (mb.destroyed || mb.started || !mb.awoken || !mb.enabledFlag || !mb.go.activeInHierarchy) continue;
 				mb.started = true;
-				object r = CallMessage(mb, "Start");
-				if (r is IEnumerator) StartCoroutine(mb, (IEnumerator)r);
+				CallMessage(mb, "Start");
 			}
 
 			foreach (MonoBehaviour mb in Behaviours().ToList())
@@ -105,28 +104,6 @@ namespace UnityEngine
 			Input.EndFrame();
 		}
 
-		/// <summary>Sends OnApplicationPause(paused) to every active script, as the engine does when the app is paused/resumed.</summary>
-		public static void ApplicationPause(bool paused) { Broadcast("OnApplicationPause", paused); }
-
-		public static void Reset()
-		{
-			foreach (GameObject g in all.Where(g => g.transform.parentT == null).ToList()) DestroyNow(g);
-			all.Clear();
-			coroutines.Clear();
-			invokes.Clear();
-			pendingDestroys.Clear();
-			Action a;
-			while (mainThread.TryDequeue(out a)) { }
-			pendingScene = null;
-			pendingSceneOp = null;
-			quit = false;
-			frame = 0;
-			exceptions.Clear();
-			Time.ResetTime();
-			Input.Reset();
-			Application.ResetState();
-		}
-
 		// ---------------------------------------------------------------- registry
 
 		internal static void Register(GameObject g) { all.Add(g); }
@@ -137,11 +114,11 @@ namespace UnityEngine
 
 		internal static bool IsEngineType(Type t) { return t.Assembly == typeof(EngineLoop).Assembly; }
 
-		static readonly Type[] notAddable = { typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Renderer), typeof(Collider), typeof(Transform) };
+		static readonly Type[] notAddable = { typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform) };
 
 		internal static bool IsAddableEngineComponent(Type t)
 		{
-			return IsEngineType(t) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsGenericTypeDefinition && !notAddable.Contains(t);
+			return IsEngineType(t) && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !notAddable.Contains(t);
 		}
 
 		// ---------------------------------------------------------------- messages
@@ -152,19 +129,16 @@ namespace UnityEngine
 		{
 			string key = type.FullName + "|" + name + "|" + argc + "|" + argType;
 			MethodInfo found;
-			lock (methodCache)
+			if (methodCache.TryGetValue(key, out found)) return found;
+			for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			{
-				if (methodCache.TryGetValue(key, out found)) return found;
-				for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-				{
-					found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-						.FirstOrDefault(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == argc
-							&& (argc == 0 || argType == null || m.GetParameters()[0].ParameterType.IsAssignableFrom(argType)));
-					if (found != null) break;
-				}
-				methodCache[key] = found;
-				return found;
+				found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+					.FirstOrDefault(m => m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == argc
+						&& (argc == 0 || argType == null || m.GetParameters()[0].ParameterType.IsAssignableFrom(argType)));
+				if (found != null) break;
 			}
+			methodCache[key] = found;
+			return found;
 		}
 
 		static void Report(Exception e)
@@ -180,29 +154,17 @@ namespace UnityEngine
 			catch (Exception e) { Report(e); }
 		}
 
-		static object Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
+		static void Invoke(MonoBehaviour mb, MethodInfo m, object[] args)
 		{
-			try { return m.Invoke(mb, args); }
-			catch (Exception e) { Report(e); return null; }
+			try { m.Invoke(mb, args); }
+			catch (Exception e) { Report(e); }
 		}
 
 		/// <summary>Calls a message with no parameters if the script defines it.</summary>
-		internal static object CallMessage(MonoBehaviour mb, string name)
+		static void CallMessage(MonoBehaviour mb, string name)
 		{
 			MethodInfo m = FindMethod(mb.GetType(), name, 0, null);
-			return m == null ? null : Invoke(mb, m, new object[0]);
-		}
-
-		/// <summary>Calls a method by name with the given arguments (StartCoroutine(string), Invoke).</summary>
-		internal static object CallMethod(MonoBehaviour mb, string name, object[] args)
-		{
-			MethodInfo m = FindMethod(mb.GetType(), name, args.Length, args.Length > 0 && args[0] != null ? args[0].GetType() : null);
-			if (m == null)
-			{
-				Debug.LogError("method " + name + " not found on " + mb.GetType().Name);
-				return null;
-			}
-			return Invoke(mb, m, args);
+			if (m != null) Invoke(mb, m, new object[0]);
 		}
 
 		/// <summary>SendMessage: the method taking the value, or taking nothing.</summary>
@@ -213,12 +175,6 @@ namespace UnityEngine
 			m = FindMethod(mb.GetType(), name, 0, null);
 			if (m != null) { Invoke(mb, m, new object[0]); return true; }
 			return false;
-		}
-
-		static void Broadcast(string name, object value)
-		{
-			foreach (MonoBehaviour mb in Behaviours().ToList())
-				if (!mb.destroyed && mb.awoken && mb.go.activeInHierarchy) SendTo(mb, name, value);
 		}
 
 		// ---------------------------------------------------------------- lifecycle
@@ -308,7 +264,6 @@ namespace UnityEngine
 			Component c = obj as Component;
 			if (c != null)
 			{
-				if (c is Transform) { Debug.LogError("Destroying a Transform is not allowed; destroy its GameObject"); return; }
 				MonoBehaviour mb = c as MonoBehaviour;
 				if (mb != null)
 				{
@@ -362,7 +317,7 @@ namespace UnityEngine
 				return;
 			}
 			foreach (GameObject g in all.Where(x => x.transform.parentT == null && !x.dontDestroyOnLoad).ToList()) DestroyNow(g);
-			Application.SetLoadedLevel(name);
+			Application.loadedLevelName = name;
 			Guard(build);
 		}
 
@@ -370,7 +325,8 @@ namespace UnityEngine
 		{
 			if (quit) return;
 			quit = true;
-			Broadcast("OnApplicationQuit", null);
+			foreach (MonoBehaviour mb in Behaviours().ToList())
+				if (!mb.destroyed && mb.awoken && mb.go.activeInHierarchy) CallMessage(mb, "OnApplicationQuit");
 		}
 
 		// ---------------------------------------------------------------- coroutines
@@ -383,9 +339,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { owner = owner, routine = routine, methodName = routine.GetType().Name };
-			int lt = c.methodName.IndexOf('<'), gt = c.methodName.IndexOf('>');
-			if (lt >= 0 && gt > lt) c.methodName = c.methodName.Substring(lt + 1, gt - lt - 1);
+			Coroutine c = new Coroutine { owner = owner, routine = routine };
 			coroutines.Add(c);
 			Resume(c);
 			return c;
@@ -411,27 +365,16 @@ namespace UnityEngine
 				coroutines.Remove(c);
 				return;
 			}
-			object y = c.routine.Current;
+			// null or 0 waits a frame, WaitForSeconds waits game time.
+			WaitForSeconds wait = c.routine.Current as WaitForSeconds;
 			c.yieldFrame = frame;
-			c.waitUntil = y is WaitForSeconds ? Time.time + ((WaitForSeconds)y).seconds : 0;
-			if (y is IEnumerator) y = StartCoroutine(c.owner, (IEnumerator)y);
-			c.current = y;
-		}
-
-		static bool Ready(Coroutine c)
-		{
-			if (c.yieldFrame >= frame) return false;
-			object y = c.current;
-			if (y is WaitForSeconds) return Time.time >= c.waitUntil;
-			if (y is AsyncOperation) return ((AsyncOperation)y).isDone;
-			if (y is Coroutine) return ((Coroutine)y).done;
-			return true;
+			c.waitUntil = wait != null ? Time.time + wait.seconds : 0;
 		}
 
 		static void RunCoroutines()
 		{
 			foreach (Coroutine c in coroutines.ToList())
-				if (!c.done && !c.owner.destroyed && c.owner.go.activeInHierarchy && Ready(c)) Resume(c);
+				if (!c.done && !c.owner.destroyed && c.owner.go.activeInHierarchy && c.yieldFrame < frame && Time.time >= c.waitUntil) Resume(c);
 		}
 
 		// ---------------------------------------------------------------- invokes
@@ -448,16 +391,6 @@ namespace UnityEngine
 			invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time, rate = rate });
 		}
 
-		internal static void CancelInvokes(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(i => i.owner == owner && (method == null || i.method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Any(i => i.owner == owner && (method == null || i.method == method));
-		}
-
 		static void RunInvokes()
 		{
 			foreach (InvokeEntry i in invokes.ToList())
@@ -469,7 +402,7 @@ namespace UnityEngine
 					if (i.due <= Time.time) i.due = Time.time + i.rate;
 				}
 				else invokes.Remove(i);
-				if (!i.owner.destroyed) CallMethod(i.owner, i.method, new object[0]);
+				if (!i.owner.destroyed) CallMessage(i.owner, i.method);
 			}
 		}
 
@@ -518,7 +451,7 @@ namespace UnityEngine
 			if (typeof(Transform).IsAssignableFrom(ft)) return NewChild(mb, name, ft == typeof(RectTransform)).transform;
 			if (typeof(Component).IsAssignableFrom(ft))
 			{
-				if (ft.IsAbstract || ft.IsGenericTypeDefinition) return null;
+				if (ft.IsAbstract) return null;
 				if (IsEngineType(ft))
 				{
 					if (!IsAddableEngineComponent(ft)) return null;
@@ -557,13 +490,7 @@ namespace UnityEngine
 		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if ((object)original == null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
-			GameObject src = original as GameObject ?? (original is Component ? ((Component)original).go : null);
-			if (src == null)
-			{
-				Object asset = original.CloneAsset();
-				asset.name = original.name + "(Clone)";
-				return asset;
-			}
+			GameObject src = original as GameObject ?? ((Component)original).go;
 			var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
 			GameObject root = CopyTree(src, null, map);
 			root.name = src.name + "(Clone)";
@@ -658,13 +585,11 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 
-	/// <summary>Handle of a running coroutine; a coroutine yielding it waits until it ends.</summary>
+	/// <summary>Handle of a running coroutine.</summary>
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string methodName;
-		internal object current;
 		internal int yieldFrame;
 		internal float waitUntil;
 		internal bool done;
@@ -682,7 +607,5 @@ namespace UnityEngine
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get; internal set; }
-		public int priority { get; set; }
-		public bool allowSceneActivation { get; set; } = true;
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for the engine's GameObject: components, hierarchy (through its Transform), active state, tag and layer,
 // AddComponent (honours [RequireComponent]), GetComponent (an engine component the object lacks is added, as the
-// engine's scene data would have carried it; a project component the object lacks gives null), SendMessage/
-// BroadcastMessage and the Find helpers. Lifecycle messages are run by EngineLoop.
+// engine's scene data would have carried it; a project component the object lacks gives null). Lifecycle messages
+// are run by EngineLoop.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,25 +13,17 @@ namespace UnityEngine
 		internal readonly List<Component> components = new List<Component>();
 		internal bool activeSelfFlag = true;
 		internal bool dontDestroyOnLoad;
-		string _tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
-		public GameObject(string name) : this(name, new Type[0]) { }
-
-		public GameObject(string name, params Type[] components)
+		public GameObject(string name)
 		{
 			this.name = name;
 			AddComponentRaw(typeof(Transform));
 			EngineLoop.Register(this);
-			foreach (Type t in components) AddComponent(t);
 		}
-
-		public GameObject gameObject { get { return this; } }
 
 		public Transform transform { get { return (Transform)components[0]; } }
 
-		public string tag { get { return _tag; } set { _tag = value; } }
+		public string tag { get; set; } = "Untagged";
 
 		public int layer { get; set; }
 
@@ -57,7 +49,7 @@ namespace UnityEngine
 			if (was != now) EngineLoop.ActivityChanged(this, now);
 		}
 
-		public bool CompareTag(string tag) { return _tag == tag; }
+		public bool CompareTag(string tag) { return this.tag == tag; }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -65,8 +57,7 @@ namespace UnityEngine
 		{
 			if (destroyed) return null;
 			foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type req in rc.Types())
-					if (GetComponentRaw(req) == null && !req.IsAbstract) AddComponent(req);
+				if (GetComponentRaw(rc.type) == null) AddComponent(rc.type);
 			if (typeof(Transform).IsAssignableFrom(type))
 			{
 				if (type == typeof(RectTransform)) UseRectTransform();
@@ -136,60 +127,5 @@ namespace UnityEngine
 				if (includeInactive || child.gameObject.activeSelfFlag) Collect(child.gameObject, includeInactive, found);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parentT)
-			{
-				T c = t.gameObject.components.Where(x => !x.destroyed).OfType<T>().FirstOrDefault();
-				if (c != null) return c;
-			}
-			return default(T);
-		}
-
-		/// <summary>Calls the named method (any access, no parameter or one taking value) on every MonoBehaviour of this object.</summary>
-		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			if (!activeInHierarchy) return;
-			bool received = false;
-			foreach (MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray())
-				if (!mb.destroyed && EngineLoop.SendTo(mb, methodName, value)) received = true;
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver on " + name);
-		}
-
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in transform.children.ToArray())
-				child.gameObject.BroadcastMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-		}
-
-		/// <summary>An active object by name, or by path "a/b/c" from a root.</summary>
-		public static GameObject Find(string name)
-		{
-			if (name.Contains("/"))
-			{
-				string[] parts = name.Trim('/').Split('/');
-				foreach (GameObject root in EngineLoop.LiveObjects().Where(g => g.transform.parentT == null && g.name == parts[0]))
-				{
-					Transform t = root.transform.Find(string.Join("/", parts.Skip(1)));
-					if (parts.Length == 1) t = root.transform;
-					if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-				}
-				return null;
-			}
-			return EngineLoop.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
-		}
-
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			return EngineLoop.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
-		}
 	}
-
-	public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 }

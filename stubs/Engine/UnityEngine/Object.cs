@@ -1,17 +1,15 @@
 // Stand-in for the engine's UnityEngine.Object (base of every engine object: name, null semantics of destroyed
 // objects, Destroy, DontDestroyOnLoad, Instantiate, FindObjectOfType), ScriptableObject and the script attributes.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
 {
 	public class Object
 	{
-		string _name;
 		internal bool destroyed;
 
-		public virtual string name { get { return _name; } set { _name = value; } }
+		public virtual string name { get; set; }
 
 		static bool Alive(Object o) { return (object)o != null && !o.destroyed; }
 
@@ -35,10 +33,6 @@ namespace UnityEngine
 
 		public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
 
-		internal Object CloneAsset() { return (Object)MemberwiseClone(); }
-
-		public int GetInstanceID() { return GetHashCode(); }
-
 		public override string ToString() { return (destroyed ? "null" : name) + " (" + GetType().FullName + ")"; }
 
 		/// <summary>Destroys the object at the end of the current frame (EngineLoop.Step).</summary>
@@ -56,7 +50,7 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.dontDestroyOnLoad = true;
 		}
 
-		/// <summary>A copy of the object; for a GameObject or component the whole object tree is copied (see EngineLoop.Clone).</summary>
+		/// <summary>A copy of a GameObject's or component's whole object tree (see EngineLoop.Clone).</summary>
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)EngineLoop.Clone(original, null, null);
@@ -67,51 +61,28 @@ namespace UnityEngine
 			return (T)EngineLoop.Clone(original, position, rotation);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
+		/// <summary>An active component of type T, as the engine.</summary>
+		public static T FindObjectOfType<T>() where T : Component
 		{
-			T copy = (T)EngineLoop.Clone(original, null, null);
-			GameObject go = copy as GameObject ?? (copy is Component ? ((Component)(Object)copy).gameObject : null);
-			if (go != null) go.transform.SetParent(parent, false);
-			return copy;
-		}
-
-		/// <summary>Active objects only, as the engine.</summary>
-		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			return EngineLoop.LiveObjects().Where(g => g.activeInHierarchy)
-				.SelectMany(g => typeof(T) == typeof(GameObject) ? new Object[] { g } : g.components.Cast<Object>())
-				.OfType<T>().ToArray();
+			return EngineLoop.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().FirstOrDefault();
 		}
 	}
 
-	/// <summary>Base of data objects; made with CreateInstance or new.</summary>
-	public class ScriptableObject : Object
-	{
-		public static T CreateInstance<T>() where T : ScriptableObject, new() { return new T(); }
-	}
+	public class ScriptableObject : Object { }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class SerializeField : Attribute { }
 
 	[AttributeUsage(AttributeTargets.Field)]
-	public sealed class HideInInspector : Attribute { }
-
-	[AttributeUsage(AttributeTargets.Field)]
 	public sealed class RangeAttribute : Attribute
 	{
-		public readonly float min, max;
-		public RangeAttribute(float min, float max) { this.min = min; this.max = max; }
+		public RangeAttribute(float min, float max) { }
 	}
 
-	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+	[AttributeUsage(AttributeTargets.Class)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1, m_Type2;
-		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
-		internal IEnumerable<Type> Types() { return new[] { m_Type0, m_Type1, m_Type2 }.Where(t => t != null); }
+		internal readonly Type type;
+		public RequireComponent(Type requiredComponent) { type = requiredComponent; }
 	}
 }

@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Runtime.CompilerServices;
 
-// The rule tests swap the static models (ChangeEventSource<T>) that the live-game tests also use, so no two tests
-// may run at once.
+// The rule tests swap the static models (ChangeEventSource<T>) that the live game (GameFixture) also uses, so no two
+// tests may run at once.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 namespace drataVio.Tests.Rules {
@@ -15,7 +15,7 @@ namespace drataVio.Tests.Rules {
 		[ModuleInitializer]
 		internal static void Init() {
 			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_PATH")))
-				Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "drataVio-tests-" + Environment.ProcessId));
+				Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "drataVio.Tests." + Guid.NewGuid().ToString("N")));
 		}
 	}
 }

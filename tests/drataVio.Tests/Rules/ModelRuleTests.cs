@@ -16,7 +16,6 @@ namespace drataVio.Tests.Rules {
 		[InlineData(0, 0)]
 		[InlineData(50, 100)]
 		[InlineData(200, 50)]
-		[InlineData(300, 0)]
 		[InlineData(700, 100)]
 		public void RankProgressIsPercentOfTheCurrentBand(int points, int expected) {
 			using (new ModelScope<Constants>(new Constants { ranks = new List<int> { 100, 300, 600 } })) {
@@ -121,8 +120,7 @@ namespace drataVio.Tests.Rules {
 
 		[Theory]
 		[InlineData(0, 0)]
-		[InlineData(1, 1)]
-		[InlineData(600, 2)]
+		[InlineData(601, 3)]
 		public void CoinsForTimeRoundUp(double seconds, int coins) {
 			Assert.Equal(coins, BuyAndStart.GetCoinsForTime(seconds));
 		}

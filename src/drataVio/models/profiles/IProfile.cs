@@ -17,7 +17,6 @@ namespace drataVio.models.profiles
                 int userID { get; set; }
                 int rank { get; set; }
                 IGroupProfile group { get; set; }
-                int groupRank { get; set; }
         }
 
         /// <summary>
@@ -26,9 +25,6 @@ namespace drataVio.models.profiles
         public interface IUserProfileable : IUserProfile
         {
                 string profileText { get; set; }
-                List<types.Achievement> latestAchievements { get; set; }
-                string friendStatus { get; set; }
-                int iteration { get; set; }
                 List<int> townDecorations { get; set; }
                 List<string> builtBuildings { get; set; }
                 string bike { get; set; }
