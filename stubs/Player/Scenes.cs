@@ -67,11 +67,16 @@ namespace Player
 			scene.ui.UiController.InitializedEvent += ReportStart;
 		}
 
-		/// <summary>What the Player observes once the UI is initialized: the town's buildings as shown.</summary>
+		/// <summary>What the Player observes once the UI is initialized, and a second later the town's buildings as shown.</summary>
 		static void ReportStart()
 		{
 			Debug.Log("Player: UI initialized");
-			if (town == null) return;
+			if (town != null) town.StartCoroutine(ReportBuildings());
+		}
+
+		static System.Collections.IEnumerator ReportBuildings()
+		{
+			yield return new WaitForSeconds(1);
 			foreach (drataVio.town.BuildingController b in town.buildingList)
 				Debug.Log("Player: building " + b.tag + (b.built.activeSelf ? " built" : " ruin") + ", level text '" + b.infoText.text + "'"
 					+ (b.upgradingIcon.gameObject.activeSelf ? ", upgrading" : ""));
