@@ -57,6 +57,14 @@ public class RanksPage : prefabs.Page
 
 	void UpdateCurrentRank( User user )
 	{
+		// The highlight is moved only when the rank actually changes.
+		if ( user.rank != _currentRank )
+		{
+			if ( _currentRank > 0 ) _ranks[ _currentRank - 1 ].SetNormal();
+			_ranks[ user.rank - 1 ].SetCurrent();
+			_currentRank = user.rank;
+		}
+
 		// At the top rank there is no next threshold, so the progress display is left unchanged.
 		if ( user.rank == Models.con.ranks.Count ) return;
 
@@ -72,11 +80,5 @@ public class RanksPage : prefabs.Page
 		rankPoints.text = string.Format( "{0} / {1}", realUserRankPoints - currentRankPoints, nextRankPoints - currentRankPoints);
 		currentRankIcon.sprite = Models.con.GetRankSprite( user.rank );
 		nextRankIcon.sprite = Models.con.GetRankSprite( user.rank + 1 );
-
-		// The highlight is moved only when the rank actually changes.
-		if ( user.rank == _currentRank ) return;
-		if ( _currentRank > 0 ) _ranks[ _currentRank - 1 ].SetNormal();
-		_ranks[ user.rank - 1 ].SetCurrent();
-		_currentRank = user.rank;
 	}
 }

@@ -329,7 +329,7 @@ namespace GameServerStandIn {
 				foreach (string part in text.Split("--" + boundary)) {
 					int split = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
 					if (split < 0) continue;
-					var name = Regex.Match(part.Substring(0, split), "name=\"([^\"]*)\"");
+					var name = Regex.Match(part.Substring(0, split), "\\bname=\"?([^\";\r\n]*)"); // quoted or not
 					if (!name.Success) continue;
 					string value = part.Substring(split + 4);
 					if (value.EndsWith("\r\n")) value = value.Substring(0, value.Length - 2);

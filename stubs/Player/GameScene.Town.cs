@@ -30,16 +30,17 @@ namespace Player
 			game.town = town = townGo.AddComponent<TownController>();
 			int ignoreLayer = LayerMask.NameToLayer(CameraController.IGNORE_DURING_VISIT_LAYER);
 
-			GameObject cam = Obj("TownCamera", townGo, "MainCamera");
+			// the scene holds the camera at local zero under a rig placed at the town view; it pans in the rig's x/y plane
+			GameObject rig = Obj("CameraRig", townGo);
+			rig.transform.position = CameraController.TOWN.position;
+			rig.transform.rotation = CameraController.TOWN.rotation;
+			GameObject cam = Obj("TownCamera", rig, "MainCamera");
 			cameraController = cam.AddComponent<CameraController>();
 			cameraController.camera = cam.AddComponent<Camera>();
-			// the scene places the camera at the town view
-			cam.transform.position = CameraController.TOWN.position;
-			cam.transform.rotation = CameraController.TOWN.rotation;
 			cameraController.camera.fieldOfView = CameraController.TOWN.fieldOfView;
 			cameraController.screenFader = screenFader;
 			cameraController.boundingBox = Make<BoxCollider>("bounds", townGo);
-			cameraController.boundingBox.size = new Vector3(60, 20, 60);
+			cameraController.boundingBox.size = new Vector3(120, 20, 120);
 			cameraController.boundingBox.gameObject.layer = LayerMask.NameToLayer("Ignore Raycast"); // taps pass through it
 			town.cameraController = cameraController;
 

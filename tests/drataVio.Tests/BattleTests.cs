@@ -146,6 +146,33 @@ namespace drataVio.Tests
 			Assert.Empty(EngineLoop.exceptions);
 		}
 
+		// A refused PvP start (error reply) leaves the battle view for where this start was asked to return, the map,
+		// and opens no reports, whatever the last battle play's flags were.
+		[Fact]
+		public void RefusedPvPStartReturnsToTheMap()
+		{
+			GameFixture.Start();
+			JObject actions = (JObject)GameFixture.Server.Data["actions"];
+			JToken startBattle = actions["startBattle"];
+			try
+			{
+				BattleStartController start = OpenDuelStart();
+				start.attackerPositions[0].SetUnit(BattleController.UnitPrefabType.PLAYER, new BattleUnitModel(BattlePartyType.OWN, "trooper", 1));
+				actions.Remove("startBattle"); // answered "unknown action"
+				start.startButton.onClick.Invoke();
+				Assert.True(GameFixture.RunUntil(() => !Battle.IsActive(), 5));
+				Assert.True(GameController.instance.map.gameObject.activeSelf);
+				Assert.False(Window.IsVisible());
+			}
+			finally
+			{
+				actions["startBattle"] = startBattle;
+				Dialog.GetInstance().gameObject.SetActive(false);
+				Leave();
+			}
+			Assert.Empty(EngineLoop.exceptions);
+		}
+
 		// Job 17: the defence view shows the saved defence; a unit chosen on the page is placed; save sends
 		// setTownDefense with units and positions.
 		[Fact]

@@ -38,24 +38,63 @@ namespace drataVio.Tests
 				Assert.Equal("2", page._myRank._textPosition.text);
 				RankingEntry[] rows = page.rankingScroller.GetComponentsInChildren<RankingEntry>();
 				Assert.Equal(new[] { "Rival", "Player" }, rows.Select(r => r._textTop.text));
-				Assert.Equal(new[] { "2026-12", "2026-11" }, page._hofMonth.options.Select(o => o.text));
+				Assert.Equal(new[] { "2026-12", "2026-11", "2026-10" }, page._hofMonth.options.Select(o => o.text));
 				Assert.False(page.loadingHint.activeSelf);
 
+				// One pick of a month sends one request: the reply's options and index fire no second change.
 				before = GameFixture.Server.Requests.Count;
-				page._hofMonth.value = 1;
+				page._hofMonth.value = 2;
 				request = GameFixture.WaitForRequest("getRanking", before);
-				Assert.Equal("1", request.Fields["yearMonthIndex"]);
+				Assert.Equal("2", request.Fields["yearMonthIndex"]);
+				Assert.True(GameFixture.RunUntil(() => !page.loadingHint.activeSelf, 5));
+				GameFixture.Step(10);
+				Assert.Single(GameFixture.Server.Requests.Skip(before), r => r.Action == "getRanking");
+				Assert.Equal("2026-10", page._hofMonth.captionText.text);
 
 				before = GameFixture.Server.Requests.Count;
 				page.transform.Find("myRange").GetComponent<Button>().onClick.Invoke();
 				request = GameFixture.WaitForRequest("getRanking", before);
 				Assert.Equal("1", request.Fields["showPlayerRange"]);
 				Assert.True(page.highlighter.activeSelf);
+
+				// The group tab's own row for a player without a group.
+				var group = Page<RankingsPage>("rankings.group");
+				UiController.content.ShowWindow("rankings.group");
+				Assert.True(GameFixture.RunUntil(() => group.rankingScroller.gameObject.activeSelf, 5));
+				Assert.Equal("No group", group._myRank._textTop.text);
+				Assert.False(group.loadingHint.activeSelf);
 				GameFixture.Step(10);
 				Assert.Empty(EngineLoop.exceptions);
 			}
 			finally
 			{
+				prefabs.Window.Hide(false);
+			}
+		}
+
+		static void SetUserRank(int rank, int points)
+		{
+			StartTests.ChangeUser(u => { u["rank"] = rank; u["rankPoints"] = points; });
+			StartTests.Refresh();
+		}
+
+		// At the top rank the ladder's highlight moves to it, though the progress display stays.
+		[Fact]
+		public void RanksLadderHighlightsTheTopRank()
+		{
+			GameFixture.Start();
+			try
+			{
+				UiController.content.ShowWindow("ranks");
+				RankItem[] ladder = Page<RanksPage>("ranks").GetComponentsInChildren<RankItem>();
+				Color current = ladder[1].GetComponent<Image>().color;
+				SetUserRank(3, 300);
+				Assert.Equal(current, ladder[2].GetComponent<Image>().color);
+				Assert.NotEqual(current, ladder[1].GetComponent<Image>().color);
+			}
+			finally
+			{
+				SetUserRank(2, 150);
 				prefabs.Window.Hide(false);
 			}
 		}

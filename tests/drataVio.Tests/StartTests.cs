@@ -105,14 +105,14 @@ namespace drataVio.Tests
 		}
 
 		/// <summary>Changes the server's user (a new version, so the next reply carries it).</summary>
-		static void ChangeUser(Action<JObject> change)
+		internal static void ChangeUser(Action<JObject> change)
 		{
 			change(User);
 			User["version"] = (int)User["version"] + 1;
 		}
 
 		/// <summary>Runs a refresh and waits for its reply, so the game holds the server's models again.</summary>
-		static void Refresh()
+		internal static void Refresh()
 		{
 			bool done = false;
 			new Refresh().Run(result => done = true);
@@ -238,13 +238,15 @@ namespace drataVio.Tests
 		}
 
 		// A reply that is no JSON reaches OnJsonError (button enabled again, neither delegate runs) after App reported
-		// it to the server with the raw body; so does an empty body, which parses to no reply. (The internal JSON error
-		// panel is shown outside the Game scene only.)
+		// it to the server with the raw body (over 1,024 characters as a multipart form); so does an empty body, which
+		// parses to no reply. (The internal JSON error panel is shown outside the Game scene only.)
 		[Theory]
-		[InlineData("<html>Bad gateway</html>")]
-		[InlineData("")]
-		public void BadJsonIsReportedAndEnablesTheButtonAgain(string body)
+		[InlineData("<html>Bad gateway</html>", 1)]
+		[InlineData("<html>Bad gateway</html>", 50)]
+		[InlineData("", 1)]
+		public void BadJsonIsReportedAndEnablesTheButtonAgain(string part, int repeat)
 		{
+			string body = string.Concat(Enumerable.Repeat(part, repeat));
 			GameFixture.Start();
 			Button button = new GameObject("button").AddComponent<Button>();
 			int before = GameFixture.Server.Requests.Count;

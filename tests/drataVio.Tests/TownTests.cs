@@ -28,6 +28,15 @@ namespace drataVio.Tests
 			return Array.Find(Player.Scenes.town.buildingList, b => b.tag == type);
 		}
 
+		static void Drag(Vector2 from, Vector2 to)
+		{
+			foreach (Touch touch in new[] { new Touch(from, TouchPhase.Began), new Touch(to, TouchPhase.Moved), new Touch(to, TouchPhase.Ended) })
+			{
+				Input.SetTouches(touch);
+				GameFixture.Step();
+			}
+		}
+
 		/// <summary>A one-finger tap (touch began, then ended a frame later) on the screen point above world.</summary>
 		static void Tap(Vector3 world)
 		{
@@ -246,7 +255,8 @@ namespace drataVio.Tests
 			Assert.True(EngineLoop.exceptions.Count == 0, string.Join("\n", EngineLoop.exceptions));
 		}
 
-		// Rule: completed is the elapsed share of the batch times its units, capped at num; only unit batches.
+		// Rule: completed is the elapsed share of the batch times its units, between 0 (a batch queued to start later)
+		// and num; only unit batches.
 		[Fact]
 		public void UnitCompletionFollowsElapsedTime()
 		{
@@ -258,7 +268,7 @@ namespace drataVio.Tests
 				{
 					["2"] = new JObject { ["class"] = "unitBattle", ["type"] = "trooper", ["dtStart"] = "@now-270", ["dtEnd"] = "@now+330", ["num"] = 10, ["completed"] = 0 },
 					["4"] = new JObject { ["class"] = "unitBattle", ["type"] = "assault", ["dtStart"] = "@now-100", ["dtEnd"] = "@now-10", ["num"] = 5, ["completed"] = 1 },
-					["5"] = new JObject { ["class"] = "unitDefense", ["type"] = "gunner", ["dtStart"] = "@now+1", ["dtEnd"] = "@now+401", ["num"] = 4, ["completed"] = 2 },
+					["5"] = new JObject { ["class"] = "unitDefense", ["type"] = "gunner", ["dtStart"] = "@now+200", ["dtEnd"] = "@now+400", ["num"] = 4, ["completed"] = 2 },
 					["6"] = new JObject { ["class"] = "building", ["type"] = "car", ["dtStart"] = "@now-100", ["dtEnd"] = "@now+100", ["num"] = 2, ["completed"] = 0 }
 				});
 				Assert.Equal(4, Models.town.next[2].completed);
@@ -332,6 +342,13 @@ namespace drataVio.Tests
 				cameraController.SetView(CameraController.TOWN, false);
 			}
 			Assert.Equal(CameraController.TOWN.position, cameraController.transform.position);
+
+			// a one-finger drag slides the camera in its rig's plane; a drag back returns it
+			Drag(new Vector2(640, 360), new Vector2(740, 360));
+			float moved = Vector3.Distance(CameraController.TOWN.position, cameraController.transform.position);
+			Assert.InRange(moved, 1f, 10f);
+			Drag(new Vector2(740, 360), new Vector2(640, 360));
+			Assert.InRange(Vector3.Distance(CameraController.TOWN.position, cameraController.transform.position), 0f, 0.01f);
 
 			TrafficController traffic = Player.Scenes.town.GetComponentInChildren<TrafficController>();
 			CarController car = null;

@@ -105,6 +105,8 @@ namespace drataVio.battle
 
 		public void ShowBattleStart(BattleTargetModel target, BattleReturnFlag returnFlags)
 		{
+			_returnFlags = returnFlags;
+
 			HideViews();
 			townController.cameraController.SetView(CameraController.BATTLE, true, () => 
 			{

@@ -112,16 +112,6 @@ namespace UnityEngine.UI {
 			}
 		}
 
-		public void AddOptions(List<string> options) {
-			foreach (string option in options) this.options.Add(new OptionData(option));
-		}
-
-		// As the engine, clearing the options sets the value back to 0 without firing onValueChanged.
-		public void ClearOptions() {
-			options.Clear();
-			_value = 0;
-		}
-
 		// The option list is never drawn open, so there is nothing to close.
 		public void Hide() {
 		}

@@ -49,14 +49,14 @@ public sealed class NextModelManager {
                 }
 
                 /// <summary>
-                /// Completed is the elapsed fraction times the unit count, capped at num; e.g. 10
+                /// Completed is the elapsed fraction times the unit count, between 0 and num; e.g. 10
                 /// units, 45% elapsed gives 4.
                 /// </summary>
                 private void AdjustModelByPassedTime() {
                         double totalDurationSec = (model.dtEnd - model.dtStart).TotalSeconds;
                         double passedSec = (App.ServerNow - model.dtStart).TotalSeconds;
 
-                        model.completed = (int) Math.Min(model.num, model.num * (passedSec / totalDurationSec));
+                        model.completed = (int) Math.Max(0, Math.Min(model.num, model.num * (passedSec / totalDurationSec)));
                 }
         }
 
