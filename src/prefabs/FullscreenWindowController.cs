@@ -26,13 +26,7 @@ namespace prefabs
 
 		public void Show<T>(string tag, FullscreenWindowInit<T> init) where T : FullscreenWindow
 		{
-			FullscreenWindow window = windows.Find(w => w.GetTag() == tag);
-			if (window == null)
-			{
-				Debug.LogWarning("FullscreenWindowController has no window " + tag);
-				return;
-			}
-			Open(window, init);
+			Open(windows.Find(w => w.GetTag() == tag), init);
 		}
 
 		/// <summary>

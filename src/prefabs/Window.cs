@@ -100,12 +100,6 @@ namespace prefabs
 				}
 				if (shown != null) break;
 			}
-			if (shown == null)
-			{
-				Debug.LogWarning("Window has no page " + tag);
-				return;
-			}
-
 			if (_current != null && _current != shown)
 			{
 				_current.gameObject.SetActive(false);

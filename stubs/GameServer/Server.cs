@@ -75,8 +75,6 @@ namespace GameServerStandIn {
 		/// </summary>
 		public JObject Data { get; private set; }
 
-		public string Url { get; private set; }
-
 		/// <summary>
 		/// dataFile defaults to data.json beside this assembly.
 		/// </summary>
@@ -120,7 +118,6 @@ namespace GameServerStandIn {
 			_listener = new HttpListener();
 			_listener.Prefixes.Add(baseUrl);
 			_listener.Start();
-			Url = baseUrl;
 			_thread = new Thread(Listen) { IsBackground = true, Name = "GameServerStandIn" };
 			_thread.Start();
 			return baseUrl;
