@@ -237,12 +237,13 @@ namespace drataVio.Tests
 			try
 			{
 				JObject batches = (JObject)next.DeepClone();
-				batches["3"] = new JObject { ["class"] = "unitDefense", ["type"] = "bouncer", ["dtStart"] = "@now-1", ["dtEnd"] = "@now+2", ["num"] = 3, ["completed"] = 0 };
+				batches["3"] = new JObject { ["class"] = "unitDefense", ["type"] = "bouncer", ["dtStart"] = "@now", ["dtEnd"] = "@now+3", ["num"] = 3, ["completed"] = 0 };
 				SetNext(batches);
 				Town.NextEntry bouncer = Models.town.next[3];
 				Assert.InRange(bouncer.completed, 0, 1);
 				Town.Changed += onChanged;
-				Assert.True(GameFixture.RunUntil(() => bouncer.completed == 3, 5));
+				// a late reply to an earlier request may bring the town again: its batch is the one to watch
+				Assert.True(GameFixture.RunUntil(() => Models.town.next[3].completed == 3, 5));
 				Assert.True(GameFixture.RunUntil(() => seen.Contains(3), 2));
 				Assert.Contains(2, seen);
 				Assert.Equal(seen.OrderBy(c => c).ToList(), seen);
@@ -352,7 +353,8 @@ namespace drataVio.Tests
 
 			TrafficController traffic = Player.Scenes.town.GetComponentInChildren<TrafficController>();
 			CarController car = null;
-			Assert.True(GameFixture.RunUntil(() => (car = traffic.GetComponentsInChildren<CarController>().LastOrDefault()) != null, 5));
+			CarController[] old = traffic.GetComponentsInChildren<CarController>(); // a new car drives the whole check
+			Assert.True(GameFixture.RunUntil(() => (car = traffic.GetComponentsInChildren<CarController>().FirstOrDefault(c => !old.Contains(c))) != null, 5));
 			PoliceCarBlink police = car.GetComponent<PoliceCarBlink>();
 			GameFixture.Step(2);
 			Vector3 start = car.transform.position;
