@@ -29,11 +29,10 @@ public class GroupMember : MonoBehaviour {
 	public void Init(Group.Member member, ShowMemberEditorDelegate showMemberEditorDelegate = null) {
 		_model = member;
 
-		UnityAction onClick = () => {
-			if(showMemberEditorDelegate != null) {
-				showMemberEditorDelegate(member);
-			}
-		};
+		UnityAction onClick = null;
+		if(showMemberEditorDelegate != null) {
+			onClick = () => showMemberEditorDelegate(member);
+		}
 		string rankText = Models.i18n.Get(string.Format("group.rank.{0}", member.groupRank));
 
 		Init(_model, rankText, member.online ? 0 : 1, onClick);

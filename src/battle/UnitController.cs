@@ -86,7 +86,7 @@ namespace battle {
 
 		/// <summary>
 		/// Call once per unit: each call adds another AmountChanged and Settings.SOUND.Changed
-		/// handler.
+		/// handler; the sound one is removed when the unit is destroyed.
 		/// </summary>
 		public void SetData(PositionController position, BattleUnitModel model) {
 			this.position = position;
@@ -110,9 +110,15 @@ namespace battle {
             // Sound flag is read now and then tracked, so toggling the setting mid-battle takes
             // effect.
             _animationSound = Settings.SOUND.IsEnabled();
-            Settings.SOUND.Changed += delegate(object sender, Settings.SettingChangedEvent e) {
-                _animationSound = e.setting.IsEnabled();
-            };
+            Settings.SOUND.Changed += OnSoundChanged;
+		}
+
+		private void OnSoundChanged(object sender, Settings.SettingChangedEvent e) {
+			_animationSound = e.setting.IsEnabled();
+		}
+
+		private void OnDestroy() {
+			Settings.SOUND.Changed -= OnSoundChanged;
 		}
 
 		public void ChangePosition(PositionController position, bool runToNewPosition = true) {
@@ -219,9 +225,9 @@ namespace battle {
 			string battleType = shootLoopTime.ContainsKey(model.type) ? model.type : Models.con.defenseUnit2battleUnit[model.type];
             var loopTime = shootLoopTime[battleType];
 			var lastShoot = lastShootTime[battleType];
-			// Example: shootTime 4.2 and loopTime 2.1 give floor 2, so 2 * 4.2 - (2.1 - 1.11) =
-			// 7.41; the floor multiplies shootTime, not loopTime.
-			_endShootTime = Mathf.Floor(shootTime / loopTime) * shootTime - (loopTime - lastShoot);
+			// The last shot of the last whole loop: shootTime 4.2 and loopTime 2.1 give floor 2, so
+			// 2 * 2.1 - (2.1 - 1.11) = 3.21.
+			_endShootTime = Mathf.Floor(shootTime / loopTime) * loopTime - (loopTime - lastShoot);
 			shooting = true;
 			UpdateAnimator();
 		}

@@ -96,7 +96,7 @@ namespace battle {
 			var damageUi = damageContainer.AddInstance<UnitUiDamage>(damagePrefab);
 			damageUi.SetData(origin, damage);
 			// Each pending pop-up delays the next by 500 ms, so they appear one after another.
-			StartCoroutine(FadeOutDamage(damageUi, (damageContainer.Children().Count() - 1) * 500));
+			StartCoroutine(FadeOutDamage(damageUi, (damageContainer.Children().Count(c => c.GetComponent<CanvasGroup>().alpha != 0) - 1) * 500));
 		}
 		
 		private IEnumerator FadeOutDamage(UnitUiDamage damageUi, int waitForMilli) {

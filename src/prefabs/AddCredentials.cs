@@ -48,10 +48,11 @@ namespace prefabs
 
 		public void OnEmailInputChanged()
 		{
-			// Accepts lengths 5 to 64; anything shorter or longer turns the field red, and it is
-			// never reset to another color here.
+			// Accepts lengths 5 to 64, which turn the field white again; anything shorter or longer
+			// turns it red.
 			if (emailInput.text.Length > 4 && emailInput.text.Length <= 64)
 			{
+				emailInput.GetComponent<Image>().color = Color.white;
 				return;
 			}
 			emailInput.GetComponent<Image>().color = Color.red;

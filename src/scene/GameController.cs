@@ -52,12 +52,19 @@ namespace scene
 
         private void OnEnable()
         {
-            // These handlers are added on every enable and are never removed in this class, so
-            // enabling the object twice would add them twice.
+            // These handlers are added on every enable and removed on disable.
             User.Changed += OnUserChanged;
             Group.Changed += OnGroupChanged;
             Town.Changed += OnTownChanged;
             Map.Changed += OnMapChanged;
+        }
+
+        private void OnDisable()
+        {
+            User.Changed -= OnUserChanged;
+            Group.Changed -= OnGroupChanged;
+            Town.Changed -= OnTownChanged;
+            Map.Changed -= OnMapChanged;
         }
 
         private void OnUserChanged(object sender, ChangedArgs<User> e)

@@ -17,6 +17,12 @@ namespace scene {
             
         }
 
+        private void OnDestroy() {
+
+            ChangeEventSource<User>.Changed -= OnUserChanged;
+
+        }
+
         private void OnUserChanged(object sender, ChangedArgs<User> args) {
             
             SetXmas(args.Now.xmasEvent);

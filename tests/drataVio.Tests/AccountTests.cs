@@ -28,8 +28,8 @@ namespace drataVio.Tests
 		// Seconds to wait for a request or its result (requests go out one after another; the machine may be busy).
 		const double WAIT = 10;
 
-		// Job 20: the e-mail fullscreen: a too short address turns the field red and sends nothing; a valid one sends
-		// addCredentials, then the success dialog shows and the window closes.
+		// Job 20: the e-mail fullscreen: a too short address turns the field red and sends nothing; a valid one turns it
+		// white again and sends addCredentials, then the success dialog shows and the window closes.
 		[Fact]
 		public void AddCredentialsSendsAddressAndRejectsShortOne()
 		{
@@ -51,6 +51,7 @@ namespace drataVio.Tests
 				Assert.DoesNotContain(GameFixture.Server.Requests.Skip(before), r => r.Action == "addCredentials");
 
 				window.emailInput.text = "player@example.org";
+				Assert.Equal(Color.white, field.color);
 				submit.onClick.Invoke();
 				ReceivedRequest request = GameFixture.WaitForRequest("addCredentials", before, WAIT);
 				Assert.NotNull(request);

@@ -238,6 +238,19 @@ namespace drataVio.Tests
 				Assert.Equal(5, defender.amount);
 				Assert.True(play.attackerPositions[0].GetUnit().dead);
 
+				// a shot ends at the last shot of its last whole loop (trooper: loops of 2.15 s, last shot at 1.17 s)
+				UnitController shooter = play.defenderPositions[0].GetUnit();
+				Assert.Equal(1.17, shooter.GetEndShootingTime(), 2);
+				// shorter than a loop it ends at once, the second time too
+				for (int shot = 1; shot <= 2; shot++)
+				{
+					bool ended = false;
+					shooter.StartCoroutine(shooter.ShootAt(play.attackerPositions[0].GetUnit(), 1f, () => ended = true));
+					GameFixture.Step(6);
+					Assert.True(ended, "shot " + shot);
+					GameFixture.Step(2);
+				}
+
 				UiController.overlay.battleReport.Close();
 				Assert.True(GameFixture.RunUntil(() => !Battle.IsActive(), 5));
 				Assert.Null(UiController.overlay.fullscreenWindow.activeTag);

@@ -177,7 +177,7 @@ namespace drataVio.Tests
 			Assert.NotNull(message.GetComponent<MessageFeedback>());
 
 			RefreshWithEvents("[" + BattleReportEvent() + @",
-				{ '$type': 'clearMapEvent103' },
+				{ '$type': 'clearMapEvent' },
 				{ '$type': 'groupWarEndEvent', 'groupWar': { 'warID': 3, 'dtStart': '@now-7200', 'dtEnd': '@now-60', 'points': 120, 'opponentPoints': 80,
 					'opponent': { 'groupID': 7, 'name': 'Night Owls', 'tag': 'OWL', 'image': '1.2.1' }, 'members': [], 'opponentMembers': [] } }
 			]");

@@ -189,6 +189,27 @@ namespace drataVio.Tests
 			Assert.True(Building("bank").upgradingIcon.gameObject.activeSelf);
 			Assert.False(decoration.activeSelf);
 			Assert.Equal(layer, camera.cullingMask & layer);
+
+			// an NPC town paints only the group colour materials gold, so the exit recolours all it painted
+			MeshRenderer[] renderers = town.groupColorMeshRenderers;
+			MeshRenderer walls = new GameObject("walls").AddComponent<MeshRenderer>();
+			walls.sharedMaterials = new[] { new Material((Shader)null) { name = "EXTRAOBJ_ind" }, new Material((Shader)null) { name = "wall" } };
+			town.groupColorMeshRenderers = renderers.Concat(new[] { walls }).ToArray();
+			Color gold = new Color32(220, 181, 41, 255);
+			try
+			{
+				town.VisitTown(null);
+				Assert.Equal(gold, walls.materials[0].color);
+				Assert.Equal(Color.white, walls.materials[1].color);
+				town.ExitTown();
+				Assert.NotEqual(gold, walls.materials[0].color);
+				Assert.Equal(Color.white, walls.materials[1].color);
+			}
+			finally
+			{
+				town.groupColorMeshRenderers = renderers;
+				UnityEngine.Object.Destroy(walls.gameObject);
+			}
 			Assert.True(EngineLoop.exceptions.Count == 0, string.Join("\n", EngineLoop.exceptions));
 		}
 
@@ -236,8 +257,11 @@ namespace drataVio.Tests
 			};
 			try
 			{
+				// a longer batch of the type runs first: the new batch replaces it with its own end and unit interval
 				JObject batches = (JObject)next.DeepClone();
-				batches["3"] = new JObject { ["class"] = "unitDefense", ["type"] = "bouncer", ["dtStart"] = "@now", ["dtEnd"] = "@now+3", ["num"] = 3, ["completed"] = 0 };
+				batches["3"] = new JObject { ["class"] = "unitDefense", ["type"] = "bouncer", ["dtStart"] = "@now", ["dtEnd"] = "@now+600", ["num"] = 3, ["completed"] = 0 };
+				SetNext(batches);
+				batches["3"]["dtEnd"] = "@now+3";
 				SetNext(batches);
 				Town.NextEntry bouncer = Models.town.next[3];
 				Assert.InRange(bouncer.completed, 0, 1);
@@ -343,6 +367,23 @@ namespace drataVio.Tests
 				cameraController.SetView(CameraController.TOWN, false);
 			}
 			Assert.Equal(CameraController.TOWN.position, cameraController.transform.position);
+
+			// a ready handler added while no animation runs is called at once and only once
+			int ready = 0;
+			cameraController.OnCameraReady += c => ready++;
+			Assert.Equal(1, ready);
+			// a new animated view half way through another stops it: ready handlers wait the new one's whole second
+			cameraController.SetView(CameraController.BATTLE, true);
+			GameFixture.Step(15);
+			cameraController.SetView(CameraController.TOWN, true);
+			bool townReady = false;
+			cameraController.OnCameraReady += c => townReady = true;
+			int frames = 0;
+			Assert.True(GameFixture.RunUntil(() => { frames++; return townReady; }, 5));
+			Assert.InRange(frames, 28, 32);
+			Assert.Equal(CameraController.TOWN.position, cameraController.transform.position);
+			Assert.Equal(1, ready);
+			Assert.True(GameFixture.RunUntil(() => !Player.Scenes.screenFader.gameObject.activeSelf, 5), "fader");
 
 			// a one-finger drag slides the camera in its rig's plane; a drag back returns it
 			Drag(new Vector2(640, 360), new Vector2(740, 360));

@@ -60,9 +60,7 @@ namespace drataVio.battle
 		
 		public void ShowBattlePlay(int battleID, BattleReturnFlag returnFlags, ScreenFader.BlackFinishedDelegate blackFinishedDelegate = null, bool skipBlackFade = false)
 		{
-			// blackFinishedDelegate is forwarded, but the skipBlackFade argument is not: false is
-			// always passed.
-			new GetBattleInfo(battleID).Run(result => ShowBattlePlay(result, returnFlags, blackFinishedDelegate, false));
+			new GetBattleInfo(battleID).Run(result => ShowBattlePlay(result, returnFlags, blackFinishedDelegate, skipBlackFade));
 		}
 
 		/// <summary>

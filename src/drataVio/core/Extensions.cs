@@ -132,21 +132,21 @@ namespace drataVio.core
 
 		private class GOEnumerable : IEnumerable<GameObject>
 		{
-			private readonly IEnumerator<GameObject> _enumerator;
+			private readonly GameObject _go;
 
 			public GOEnumerable(GameObject go)
 			{
-				_enumerator = new GOEnumerator(go);
+				_go = go;
 			}
 
 			IEnumerator IEnumerable.GetEnumerator()
 			{
-				return _enumerator;
+				return new GOEnumerator(_go);
 			}
 
 			public IEnumerator<GameObject> GetEnumerator()
 			{
-				return _enumerator;
+				return new GOEnumerator(_go);
 			}
 		}
 		#endregion

@@ -80,7 +80,7 @@ namespace drataVio.core {
 				return (signed ? signedString : string.Empty) + num.ToString("N0");
 			}
 			
-			double number = num;
+			double number = signedNum;
 			string suffix;
 			
 			if (signedNum < 1000000) {
@@ -108,7 +108,7 @@ namespace drataVio.core {
 
 			// Values from one billion up keep dividing only by a billion, giving forms like 2.14
 			// plus the billion suffix.
-			return signed ? (num > 0 ? "+" : string.Empty) + shortNumString : shortNumString;
+			return (num < 0 ? "-" : signed && num > 0 ? "+" : string.Empty) + shortNumString;
 		}
 		
 		public static float UpdateScrollableHeight<T>(LayoutGroup scrollable, ICollection<T> items) {

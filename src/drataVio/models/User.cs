@@ -223,8 +223,8 @@ public sealed class User : ChangeEventSource<User>, IUserProfileable {
                     }
                 }
                 
-                // Also 100 when points are below every threshold.
-                return 100;
+                // Below every threshold none of the first rank is reached.
+                return 0;
             }
         }
 

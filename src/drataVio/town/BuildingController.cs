@@ -49,8 +49,18 @@ namespace drataVio.town
 
 		void Start()
 		{
-			// Subscribed on Start and never removed.
-			Settings.BUILDING_LEVEL.Changed += delegate { SetInfoTextVisibility(); };
+			// Subscribed on Start and removed on destroy.
+			Settings.BUILDING_LEVEL.Changed += OnBuildingLevelChanged;
+		}
+
+		void OnDestroy()
+		{
+			Settings.BUILDING_LEVEL.Changed -= OnBuildingLevelChanged;
+		}
+
+		private void OnBuildingLevelChanged(object sender, Settings.SettingChangedEvent e)
+		{
+			SetInfoTextVisibility();
 		}
 
 		void OnEnable()

@@ -51,6 +51,7 @@ namespace drataVio.town {
 		private bool _zoomed;
 		
 		private bool _animationRunning;
+		private Coroutine _animation;
 		
 		private Vector3 _startMovePosition;
 		private Plane _cameraPlane;
@@ -75,12 +76,13 @@ namespace drataVio.town {
 
 		public event OnCameraReadyDelegate OnCameraReady {
 			
-			// A handler added while no animation runs is called at once; one added during an
-			// animation waits and is removed after it fires.
+			// A handler added while no animation runs is called at once and not kept; one added
+			// during an animation waits and is removed after it fires.
 			add {
 				
-				_onCameraReady += value;
-				if (!_animationRunning)
+				if (_animationRunning)
+					_onCameraReady += value;
+				else
 					value(this);
 				
 			}
@@ -115,8 +117,10 @@ namespace drataVio.town {
 
 				screenFader.StartAnimation(blackFinishedDelegate, skipBlackFade);
 				// Runs on GameController rather than on this component, so StopAllCoroutines here
-				// does not halt it.
-				GameController.instance.StartCoroutine(AnimateStateChange());
+				// does not halt it: a running one is stopped by its handle.
+				if (_animation != null)
+					GameController.instance.StopCoroutine(_animation);
+				_animation = GameController.instance.StartCoroutine(AnimateStateChange());
 			
 			} else {
 				

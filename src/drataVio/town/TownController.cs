@@ -381,7 +381,10 @@ namespace drataVio.town {
 			Color gold = new Color32(220, 181, 41, 255);
 			foreach (MeshRenderer mr in groupColorMeshRenderers) {
 				foreach (Material material in mr.materials) {
-					material.color = gold;
+					// The same two materials that take the group colour, so a later restore recolours them all.
+					if (material.name == "individual_color__individual_color (Instance)" || material.name == "EXTRAOBJ_ind (Instance)") {
+						material.color = gold;
+					}
 				}
 			}
 

@@ -9,6 +9,12 @@ namespace drataVio.town {
             
         }
 
+        void OnDestroy () {
+
+            ChangeEventSource<User>.Changed -= OnUserChanged;
+
+        }
+
         /// <summary>
         /// The icon is shown only while the user has a next video token.
         /// </summary>

@@ -57,6 +57,14 @@ namespace scene.audio
 			PlayMusic(MusicTrack.DEFAULT);
 		}
 
+		void OnDestroy()
+		{
+			ChangeEventSource<Group>.Changed -= OnGroupChanged;
+			ChangeEventSource<User>.Changed -= OnUserChanged;
+			Settings.SOUND.Changed -= OnSoundSettingChanged;
+			Settings.MUSIC.Changed -= OnMusicSettingChanged;
+		}
+
 		private void SetChannelVolumes()
 		{
 			if (!Settings.SOUND.IsEnabled())
@@ -119,8 +127,12 @@ namespace scene.audio
 
 		public static void StopSounds()
 		{
-			// Stops only soundSource itself, not the child sources that PlaySound started.
+			// Stops soundSource and the child sources that PlaySound started.
 			_instance.soundSource.Stop();
+			foreach (Transform child in _instance.soundSource.transform)
+			{
+				child.GetComponent<AudioSource>().Stop();
+			}
 		}
 
 		public void PlayButtonClickSound()
@@ -165,6 +177,7 @@ namespace scene.audio
 		public static void StopMusic()
 		{
 			_instance.musicSource.Stop();
+			if (_instance._currentMusic != null) _instance._currentMusic.Stop();
 		}
 
 		public static void PlayAmbient(AmbientSound ambient)
@@ -199,6 +212,7 @@ namespace scene.audio
 		public static void StopAmbients()
 		{
 			_instance.ambientSource.Stop();
+			if (_instance._currentAmbient != null) _instance._currentAmbient.Stop();
 		}
 
 		/* listeners */

@@ -68,6 +68,7 @@ namespace scene.ui
 
 		void OnDestroy()
 		{
+			drataVio.models.ChangeEventSource<drataVio.models.User>.Changed -= OnUserChanged;
 			// Drops queued handlers so they do not outlive this scene.
 			if (_initialized != null)
 			{

@@ -14,7 +14,7 @@ namespace drataVio.Tests.Rules {
 	public class ModelRuleTests {
 		[Theory]
 		[InlineData(0, 0)]
-		[InlineData(50, 100)]
+		[InlineData(50, 0)]
 		[InlineData(200, 50)]
 		[InlineData(700, 100)]
 		public void RankProgressIsPercentOfTheCurrentBand(int points, int expected) {

@@ -23,7 +23,7 @@ namespace drataVio.core.actions {
 			{ "npc", typeof(NpcProfile) },
 			{ "admin", typeof(AdminProfile) },
 			// events
-			{ "clearMapEvent103" , typeof(ClearMapEvent) },
+			{ "clearMapEvent" , typeof(ClearMapEvent) },
 			{ "groupWarEndEvent", typeof(GroupWarEndEvent) },
 			{ "achievementEvent", typeof(AchievementEvent) },
 			{ "rankUpEvent", typeof(RankUpEvent) },

@@ -45,6 +45,9 @@ public sealed class NextModelManager {
 
                 public void UpdateModel(Town.NextEntry model) {
                         this.model = model;
+                        // The timer follows the new batch's end and unit interval.
+                        Deregister();
+                        _unitTimer = TimerController.RegisterTimer(model.dtEnd, OnUnitFinish, (int) ((model.dtEnd - model.dtStart).TotalSeconds / model.num));
                         AdjustModelByPassedTime();
                 }
 
